@@ -144,15 +144,16 @@ namespace Microsoft.PointOfService
         internal static List<DeviceInfo> Load()
         {
             var list = new List<DeviceInfo>();
-            if (!File.Exists(ConfigurationFile))
-            {
-                return list;
-            }
             var doc = new XmlDocument();
             doc.XmlResolver = null;
             try
             {
                 doc.Load(ConfigurationFile);
+            }
+            catch (IOException e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
+            {
+                // File.Exists does not follow MONO_IOMAP, so a missing file is seen here.
+                return list;
             }
             catch (Exception e)
             {
