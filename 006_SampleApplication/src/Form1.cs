@@ -658,7 +658,7 @@ namespace SampleApplication
 							strEC	= "Extended(114):Cutterjam(10008)";
 							break;
 						default:
-							strEC	= "Extended(114):Unknown(" + errorcode + ")";
+							strEC	= "Extended(114):Unknown(" + errorcode.ErrorCodeExtended + ")";
 							break;
 					}
 					break;
