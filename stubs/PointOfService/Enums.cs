@@ -7,7 +7,6 @@ namespace Microsoft.PointOfService
     {
         Success = 0, Closed = 101, NotClaimed = 103, NoService = 104, Disabled = 105, Illegal = 106,
         NoHardware = 107, Offline = 108, NoExist = 109, Failure = 111, Timeout = 112, Busy = 113, Extended = 114,
-        IllegalError = Illegal, // the spelling the printer service object uses
     }
 
     public enum ControlState { Closed = 1, Idle = 2, Busy = 3, Error = 4 }

@@ -58,7 +58,7 @@ namespace Microsoft.PointOfService
     public delegate void DeviceErrorEventHandler(object sender, DeviceErrorEventArgs e);
 
     /// <summary>Marks a service object class; PosExplorer finds it by DeviceType and Name.</summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceObjectAttribute : Attribute
     {
         public ServiceObjectAttribute(string deviceType, string name, string description, int uposMajorVersion, int uposMinorVersion)
