@@ -568,6 +568,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
             m_fResrtCmdSend = false;
             m_fResetFail = false;
             m_GetNVRAMSizeCS = new object();
+            fjmfconv = new MultiFontConverter();
+            m_lInsNo = fjmfconv.createDllInstance();
 
         }
 

@@ -267,6 +267,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                     iResult = 9;
                     break;
+                case 203:
+                    iResult = 16;
+                    break;
                 case 204:
                     if (pIni.fFuncDisableQR)
                     {
