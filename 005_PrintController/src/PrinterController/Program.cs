@@ -91,6 +91,7 @@ namespace PrinterController
                 {
                     DevicePath = args[0];
                 }
+                new LogManager(DevicePath);
 
                 if (!CheckDupulicate(DevicePath))
                 {
@@ -177,19 +178,19 @@ namespace PrinterController
         {
             try
             {
-                LogManager.logger.Info("リクエスト受信サーバ終了");
+                LogManager.logger.Info("リクエスト受信サーバ起動");
 
                 printerIpcServer = new RequestReceiver();
                 printerIpcServer.Start(DevicePath);
 
-                LogManager.logger.Info("リクエスト受信サーバ終了成功");
+                LogManager.logger.Info("リクエスト受信サーバ起動成功");
             }
             catch (Exception e)
             {
                 LogManager.logger.Error(e);
                 // Failure is logged but not rethrown, so the service keeps running without the
                 // request server.
-                LogManager.logger.Error("リクエスト受信サーバ終了失敗: 原因不明");
+                LogManager.logger.Error("リクエスト受信サーバ起動失敗: 原因不明");
             }
         }
 

@@ -606,10 +606,10 @@ namespace PrintController.Device
                         this.SetPowerOn(false);
 
                         LogManager.logger.Error("WritePort失敗");
+                        int i = this.wrapper.GetError(this.handler);
                         this.Close();
                         if (this.IsPortHandleValid() == false)
                         {
-                            int i = this.wrapper.GetError(this.handler);
                             LogManager.logger.Error("エラーコード {0}", i);
                         }
                         throw new DeviceDisconnectException("Reset内WritePortで電断発生");

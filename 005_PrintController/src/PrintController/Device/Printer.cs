@@ -841,11 +841,11 @@ namespace PrintController.Device
                                 bFetalErrorChanged = true;
                             }
                         }
-                        else
+                        else if (m_FetalError == true)
                         {
-                            bStatusChanged = false;
+                            bStatusChanged = true;
                             m_FetalError = false;
-                            bFetalErrorChanged = false;
+                            bFetalErrorChanged = true;
                         }
                         //印字ヘッド温度エラー
                         if (((uStatus2 & 0x40) == 0x40) && ((uStatus1 & 0x20) == 0))
