@@ -19,6 +19,7 @@ namespace Tests.Controller
     /// <summary>
     /// The bundled PrintController with the printer and LAN-library stand-ins; the test is the SO.
     /// </summary>
+    [Collection("PrintController 127.0.0.1")]
     public class PrintControllerJobTests : ISendData
     {
         private readonly BlockingCollection<Response> responses = new BlockingCollection<Response>();
@@ -61,7 +62,7 @@ namespace Tests.Controller
             try
             {
                 SoRegistrationRequest reply = null;
-                SoRegisterObject.PipeClient.Instance.OnReply += r => reply = r;
+                SoRegisterObject.PipeClient.Instance.OnReply += r => { if (r.soInformation.SOID == so.SOID) reply = r; };
                 for (int i = 0; reply == null; i++)
                 {
                     try { SoRegisterObject.PipeClient.Instance.SendData(new SoRegistrationRequest { soInformation = so, IsRegister = true }); }
