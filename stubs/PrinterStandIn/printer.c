@@ -9,6 +9,13 @@
  *   10 14 08 ... (clear buffers)                -> 37 25 00
  *   1D 65 "READVARI" (serial number)            -> 37 61 <serial> 0D 00 (serial: PRINTER_SERIAL)
  *   1B 70 m t1 t2 (drawer kick)                 -> the drawer changes state (status bit 0x04 = closed)
+ *   1D 65 "READFIX" (firmware version)          -> 37 60 "Firmware Version(" <version> ")" 00
+ *                                                  (version: PRINTER_FIRMWARE, 6 digits)
+ *   1D 28 4C 02 00 30 03 (free graphics memory)  -> 37 31 <bytes free, decimal> 00
+ * Images and barcodes are written readably: 1D 76 30 (raster) and 1D 38 4C (graphics, stored under
+ * its key with 30 43, printed at once with 30 70) as [image WxH] and rows of '#' (one a 4x8-dot cell),
+ * 1D 28 4C .. 30 45 k1 k2 (print a stored image) likewise, 1D 28 4C .. 30 42 (delete) drops it,
+ * 1D 6B (barcode) as [barcode <type>: data], 1D 28 6B (2D code) as [<type>: data] when printed.
  * Everything else is what it prints: it is appended to the output file (argument 1, default
  * printer-output.txt), text as it is, LF as a new line, other control bytes as <XX>, NULs left out.
  * Usage: PrinterStandIn [output-file]
@@ -25,7 +32,8 @@
 #define MAXCL 16
 #define ANY -1
 
-typedef struct { int fd, asb, len; unsigned char buf[65536]; } client;
+typedef struct { int fd, asb, len, codelen; unsigned char buf[1 << 20], code[8192]; } client;
+typedef struct { int key, wbytes, h; unsigned char *bits; } image;
 
 static client cl[MAXCL];
 static int drawer_closed = 1;
@@ -38,6 +46,15 @@ static const int DLEEOT[] = { 0x10, 0x04, ANY };
 static const int CLEAR[] = { 0x10, 0x14, 0x08, ANY, ANY, ANY, ANY, ANY, ANY, ANY };
 static const int READVARI[] = { 0x1D, 0x65, 'R', 'E', 'A', 'D', 'V', 'A', 'R', 'I' };
 static const int KICK[] = { 0x1B, 0x70, ANY, ANY, ANY };
+static const int READFIX[] = { 0x1D, 0x65, 'R', 'E', 'A', 'D', 'F', 'I', 'X' };
+static const int RASTER[] = { 0x1D, 0x76, 0x30, ANY, ANY, ANY, ANY, ANY };
+static const int GRAPHICS[] = { 0x1D, 0x38, 0x4C, ANY, ANY, ANY, ANY };
+static const int GRAPHICSFN[] = { 0x1D, 0x28, 0x4C, ANY, ANY };
+static const int CODE2D[] = { 0x1D, 0x28, 0x6B, ANY, ANY };
+static const int BARCODE[] = { 0x1D, 0x6B, ANY, ANY };
+
+#define NVSIZE 262144
+static image stored[64];
 
 /* 1: buf starts with the command, -1: buf is a cut-off start of it, 0: neither. */
 static int match(const unsigned char *buf, int len, const int *cmd, int clen)
@@ -53,6 +70,29 @@ static int match(const unsigned char *buf, int len, const int *cmd, int clen)
 #define MATCH(c, cmd) match(c->buf + pos, c->len - pos, cmd, (int)(sizeof cmd / sizeof cmd[0]))
 
 static void reply(client *c, const void *data, int n) { send(c->fd, data, n, MSG_NOSIGNAL); }
+
+/* Writes a 1-bit raster (rows of wbytes, leftmost dot in the high bit) as rows of 4x8-dot cells. */
+static void draw(const unsigned char *bits, int wbytes, int h)
+{
+    fprintf(out, "[image %dx%d]\n", wbytes * 8, h);
+    for (int y = 0; y < h; y += 8) {
+        for (int x = 0; x < wbytes * 8; x += 4) {
+            int ink = 0;
+            for (int dy = y; dy < y + 8 && dy < h; dy++)
+                ink |= bits[dy * wbytes + x / 8] & (0xF0 >> (x % 8));
+            fputc(ink ? '#' : ' ', out);
+        }
+        fputc('\n', out);
+    }
+}
+
+static image *find(int key)
+{
+    for (int i = 0; i < 64; i++)
+        if (stored[i].bits && stored[i].key == key)
+            return &stored[i];
+    return NULL;
+}
 
 static void status(client *c)
 {
@@ -97,6 +137,69 @@ static void handle(client *c)
                 if (cl[i].fd > 0 && cl[i].asb)
                     status(&cl[i]);
             pos += 5;
+        } else if (r == 0 && (r = MATCH(c, READFIX)) == 1) {
+            const char *fw = getenv("PRINTER_FIRMWARE");
+            char msg[64];
+            int n = snprintf(msg, sizeof msg, "\x37\x60" "Firmware Version(%s)", fw ? fw : "100000");
+            reply(c, msg, n + 1);
+            pos += 9;
+        } else if (r == 0 && (r = MATCH(c, RASTER)) == 1) {
+            int wbytes = b[4] | b[5] << 8, h = b[6] | b[7] << 8;
+            if (c->len - pos < 8 + wbytes * h) { r = -1; break; }
+            draw(b + 8, wbytes, h);
+            pos += 8 + wbytes * h;
+        } else if (r == 0 && (r = MATCH(c, GRAPHICS)) == 1) {
+            long n = b[3] | b[4] << 8 | (long)b[5] << 16 | (long)b[6] << 24;
+            if (c->len - pos < 7 + n) { r = -1; break; }
+            if (b[8] == 0x43 && n >= 11) {          /* store under key b[10] b[11] */
+                int key = b[10] << 8 | b[11], wbytes = ((b[13] | b[14] << 8) + 7) / 8, h = b[15] | b[16] << 8;
+                image *im = find(key);
+                for (int i = 0; im == NULL && i < 64; i++)
+                    if (stored[i].bits == NULL) im = &stored[i];
+                if (im != NULL && (long)wbytes * h <= n - 11) {
+                    free(im->bits);
+                    im->key = key; im->wbytes = wbytes; im->h = h;
+                    im->bits = malloc((size_t)wbytes * h);
+                    memcpy(im->bits, b + 18, (size_t)wbytes * h);
+                }
+            } else if (b[8] == 0x70 && n >= 10) {   /* print at once */
+                int wbytes = ((b[13] | b[14] << 8) + 7) / 8, h = b[15] | b[16] << 8;
+                if ((long)wbytes * h <= n - 10) draw(b + 17, wbytes, h);
+            }
+            pos += 7 + n;
+        } else if (r == 0 && (r = MATCH(c, GRAPHICSFN)) == 1) {
+            int n = b[3] | b[4] << 8, used = 0;
+            if (c->len - pos < 5 + n) { r = -1; break; }
+            image *im = n >= 4 ? find(b[7] << 8 | b[8]) : NULL;
+            if (n == 2 && b[6] == 0x03) {
+                char msg[32];
+                for (int i = 0; i < 64; i++) used += stored[i].bits ? stored[i].wbytes * stored[i].h + 24 : 0;
+                reply(c, msg, snprintf(msg, sizeof msg, "\x37\x31%d", NVSIZE - used) + 1);
+            } else if (b[6] == 0x45 && im) {
+                draw(im->bits, im->wbytes, im->h);
+            } else if (b[6] == 0x42 && im) {
+                free(im->bits);
+                im->bits = NULL;
+            }
+            pos += 5 + n;
+        } else if (r == 0 && (r = MATCH(c, CODE2D)) == 1) {
+            int n = b[3] | b[4] << 8;
+            if (c->len - pos < 5 + n) { r = -1; break; }
+            if (n >= 3 && b[6] == 0x50 && n - 3 <= (int)sizeof c->code) {
+                c->codelen = n - 3;
+                memcpy(c->code, b + 8, n - 3);
+            } else if (n >= 3 && b[6] == 0x51) {
+                fprintf(out, "[%s: %.*s]\n", b[5] == 0x30 ? "PDF417" : b[5] == 0x31 ? "QR Code" : b[5] == 0x39 ? "DataMatrix" : "2D code", c->codelen, c->code);
+            }
+            pos += 5 + n;
+        } else if (r == 0 && (r = MATCH(c, BARCODE)) == 1) {
+            static const char *type[] = { "UPC-A", "UPC-E", "JAN13", "JAN8", "CODE39", "ITF", "CODABAR", "CODE93", "CODE128" };
+            int m = b[2], start = m >= 65 ? 4 : 3, n = m >= 65 ? b[3] : 0;
+            if (m < 65)
+                while (start + n < c->len - pos && b[start + n] != 0) n++;
+            if (c->len - pos < start + n + (m < 65)) { r = -1; break; }
+            fprintf(out, "[barcode %s: %.*s]\n", m % 65 < 9 ? type[m % 65] : "?", n, b + start);
+            pos += start + n + (m < 65);
         } else if (r == -1) {
             break;
         } else {
