@@ -12,9 +12,13 @@
  *   1D 65 "READFIX" (firmware version)          -> 37 60 "Firmware Version(" <version> ")" 00
  *                                                  (version: PRINTER_FIRMWARE, 6 digits)
  *   1D 28 4C 02 00 30 03 (free graphics memory)  -> 37 31 <bytes free, decimal> 00
- * Images and barcodes are written readably: 1D 76 30 (raster) and 1D 38 4C (graphics, stored under
- * its key with 30 43, printed at once with 30 70) as [image WxH] and rows of '#' (one a 4x8-dot cell),
- * 1D 28 4C .. 30 45 k1 k2 (print a stored image) likewise, 1D 28 4C .. 30 42 (delete) drops it,
+ *   "FWUPDATE" v1..v6 n1..n8 <n bytes> (a firmware image of this stand-in: 6-digit version, body
+ *   length in 8 decimal digits)  -> the printer restarts: it drops its connections, answers no
+ *   connection for 4 s and then reports the new version
+ * Images and barcodes are written readably: 1D 76 30 (raster) as [image WxH] and rows of '#' (one a
+ * 4x8-dot cell); 1D 38 4C (graphics) is stored under its key (30 43) or in the print buffer (30 70,
+ * the colours laid over each other), printed likewise by 1D 28 4C .. 30 45 k1 k2 (a stored image) or
+ * 1D 28 4C .. 30 32 (the print buffer); 1D 28 4C .. 30 42 (delete) drops a stored image;
  * 1D 6B (barcode) as [barcode <type>: data], 1D 28 6B (2D code) as [<type>: data] when printed.
  * Everything else is what it prints: it is appended to the output file (argument 1, default
  * printer-output.txt), text as it is, LF as a new line, other control bytes as <XX>, NULs left out.
@@ -32,8 +36,8 @@
 #define MAXCL 16
 #define ANY -1
 
-typedef struct { int fd, asb, len, codelen; unsigned char buf[1 << 20], code[8192]; } client;
 typedef struct { int key, wbytes, h; unsigned char *bits; } image;
+typedef struct { int fd, asb, len, codelen; image pending; unsigned char buf[1 << 20], code[8192]; } client;
 
 static client cl[MAXCL];
 static int drawer_closed = 1;
@@ -55,6 +59,9 @@ static const int BARCODE[] = { 0x1D, 0x6B, ANY, ANY };
 
 #define NVSIZE 262144
 static image stored[64];
+static const int FIRMWARE[] = { 'F', 'W', 'U', 'P', 'D', 'A', 'T', 'E', ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY, ANY };
+static char firmware[7];
+static int restart;
 
 /* 1: buf starts with the command, -1: buf is a cut-off start of it, 0: neither. */
 static int match(const unsigned char *buf, int len, const int *cmd, int clen)
@@ -140,9 +147,17 @@ static void handle(client *c)
         } else if (r == 0 && (r = MATCH(c, READFIX)) == 1) {
             const char *fw = getenv("PRINTER_FIRMWARE");
             char msg[64];
-            int n = snprintf(msg, sizeof msg, "\x37\x60" "Firmware Version(%s)", fw ? fw : "100000");
+            int n = snprintf(msg, sizeof msg, "\x37\x60" "Firmware Version(%s)", firmware[0] ? firmware : fw ? fw : "100000");
             reply(c, msg, n + 1);
             pos += 9;
+        } else if (r == 0 && (r = MATCH(c, FIRMWARE)) == 1) {
+            long n = 0;
+            for (int i = 14; i < 22; i++) n = n * 10 + (b[i] - '0');
+            if (c->len - pos < 22 + n) { r = -1; break; }
+            memcpy(firmware, b + 8, 6);
+            fprintf(out, "[firmware %s, %ld bytes]\n", firmware, n);
+            restart = 1;
+            pos += 22 + n;
         } else if (r == 0 && (r = MATCH(c, RASTER)) == 1) {
             int wbytes = b[4] | b[5] << 8, h = b[6] | b[7] << 8;
             if (c->len - pos < 8 + wbytes * h) { r = -1; break; }
@@ -162,9 +177,17 @@ static void handle(client *c)
                     im->bits = malloc((size_t)wbytes * h);
                     memcpy(im->bits, b + 18, (size_t)wbytes * h);
                 }
-            } else if (b[8] == 0x70 && n >= 10) {   /* print at once */
+            } else if (b[8] == 0x70 && n >= 10) {   /* into the print buffer, over what is there */
+                image *im = &c->pending;
                 int wbytes = ((b[13] | b[14] << 8) + 7) / 8, h = b[15] | b[16] << 8;
-                if ((long)wbytes * h <= n - 10) draw(b + 17, wbytes, h);
+                if ((long)wbytes * h <= n - 10) {
+                    if (im->bits == NULL || im->wbytes != wbytes || im->h != h) {
+                        free(im->bits);
+                        im->wbytes = wbytes; im->h = h;
+                        im->bits = calloc((size_t)wbytes * h, 1);
+                    }
+                    for (long i = 0; i < (long)wbytes * h; i++) im->bits[i] |= b[17 + i];
+                }
             }
             pos += 7 + n;
         } else if (r == 0 && (r = MATCH(c, GRAPHICSFN)) == 1) {
@@ -175,6 +198,10 @@ static void handle(client *c)
                 char msg[32];
                 for (int i = 0; i < 64; i++) used += stored[i].bits ? stored[i].wbytes * stored[i].h + 24 : 0;
                 reply(c, msg, snprintf(msg, sizeof msg, "\x37\x31%d", NVSIZE - used) + 1);
+            } else if (n == 2 && b[6] == 0x32 && c->pending.bits) {
+                draw(c->pending.bits, c->pending.wbytes, c->pending.h);
+                free(c->pending.bits);
+                c->pending.bits = NULL;
             } else if (b[6] == 0x45 && im) {
                 draw(im->bits, im->wbytes, im->h);
             } else if (b[6] == 0x42 && im) {
@@ -264,6 +291,17 @@ int main(int argc, char **argv)
             }
             cl[i].len += n;
             handle(&cl[i]);
+        }
+        if (restart) {
+            restart = 0;
+            for (int i = 0; i < MAXCL; i++)
+                if (cl[i].fd > 0) { close(cl[i].fd); cl[i].fd = 0; }
+            close(lfd);
+            sleep(4);
+            lfd = socket(AF_INET, SOCK_STREAM, 0);
+            setsockopt(lfd, SOL_SOCKET, SO_REUSEADDR, &one, sizeof one);
+            if (bind(lfd, (struct sockaddr *)&addr, sizeof addr) != 0 || listen(lfd, 8) != 0)
+                perror("PrinterStandIn");
         }
     }
 }
