@@ -48,7 +48,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public NLogManager(string fileName, string folder, string loglevelStr)
         {
             // 設定オブジェクトを再生成するのを防ぐ
-            if (conf == null)
+            if (NLog.LogManager.Configuration == null)
             {
                 // 設定情報を生成
                 conf = new NLog.Config.LoggingConfiguration();

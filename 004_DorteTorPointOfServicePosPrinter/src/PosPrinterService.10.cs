@@ -46,8 +46,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case Rotation.Rotate180:
                     break;
                 default:
-                    SetResultCode(ErrorCode.IllegalError, funcName);
-                    throw new PosControlException("DoRotateSoecial:Parameter error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    SetResultCode(ErrorCode.Illegal, funcName);
+                    throw new PosControlException("DoRotateSoecial:Parameter error", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             SetResultCode(ErrorCode.Success, funcName);
@@ -79,19 +79,19 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // 印刷領域Widthは最小１の値を確保する
                 if (setVal.Width == 0 || setVal.Height == 0)
                 {
-                    throw new PosControlException("DoPageModePrintArea:Horizontal direction is 0", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("DoPageModePrintArea:Horizontal direction is 0", SetResultCode(ErrorCode.Illegal, funcName));
                 }
 
                 // 印刷開始位置はPageModeAreaを上限とする。
                 if (setVal.X > m_PageModeArea.X || setVal.Y > m_PageModeArea.Y)
                 {
-                    throw new PosControlException("DoPageModePrintArea:Start point coordinate is out of PageModeArea", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("DoPageModePrintArea:Start point coordinate is out of PageModeArea", SetResultCode(ErrorCode.Illegal, funcName));
                 }
 
                 // 印刷終点はPageModeAreaを上限とする。
                 if (setVal.X + setVal.Width > m_PageModeArea.X || setVal.Y + setVal.Height > m_PageModeArea.Y)
                 {
-                    throw new PosControlException("DoPageModePrintArea:End point coordinate is out of PageModeArea", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("DoPageModePrintArea:End point coordinate is out of PageModeArea", SetResultCode(ErrorCode.Illegal, funcName));
                 }
             }
 
@@ -130,7 +130,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 if (rtn != 0)
                 {
-                    throw new PosControlException("DoPageModePrintArea:Error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("DoPageModePrintArea:Error", SetResultCode(ErrorCode.Illegal, funcName));
                 }
             }
 
@@ -161,7 +161,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // the printer command.
             if (tempNumber > 65535)
             {
-                throw new PosControlException("PageModeHorizontalPosition:Specified value is too large", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("PageModeHorizontalPosition:Specified value is too large", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
 
@@ -195,7 +195,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 if (rtn != 0)
                 {
-                    throw new PosControlException("PageModeHorizontalPosition:Error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("PageModeHorizontalPosition:Error", SetResultCode(ErrorCode.Illegal, funcName));
                 }
             }
 
@@ -223,7 +223,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             if (tempNumber > 65535)
             {
-                throw new PosControlException("PageModeVerticalPosition:Specified value is too large", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("PageModeVerticalPosition:Specified value is too large", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             // Written back in dots before sending, as in the horizontal case.
@@ -256,7 +256,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 if (rtn != 0)
                 {
-                    throw new PosControlException("PageModeVerticalPosition:Error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("PageModeVerticalPosition:Error", SetResultCode(ErrorCode.Illegal, funcName));
                 }
             }
 
@@ -284,7 +284,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case PageModePrintDirection.TopToBottom:    // PTR_RD_TOP_TO_BOTTOM( 4 ) 上から下
                     break;
                 default:
-                    throw new PosControlException("PageModePrintDirection:Control does not exist or has an incorrect value", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("PageModePrintDirection:Control does not exist or has an incorrect value", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
 
@@ -312,7 +312,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 if (rtn != 0)
                 {
-                    throw new PosControlException("PageModePrintDirection:Error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("PageModePrintDirection:Error", SetResultCode(ErrorCode.Illegal, funcName));
                 }
             }
 
@@ -347,7 +347,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             string logWord = string.Format("  Param:   Data is {0}", data);
             LogManager.ENTERIN(funcName);
             LogManager.ENTERIN(logWord);
-            throw new PosControlException(funcName + ":Unsupported property", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported property", SetResultCode(ErrorCode.Illegal, funcName));
         }
         #endregion
         #region DOT
@@ -429,7 +429,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case MapMode.Metric:  // 4:1/100ミリ
                     break;
                 default:
-                    throw new PosControlException(funcName + ":Illegal value", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException(funcName + ":Illegal value", SetResultCode(ErrorCode.Illegal, funcName));
             }
             m_MapMode = Number;
 
@@ -481,7 +481,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             LogManager.ENTERIN(funcName);
             LogManager.ENTERIN(logWord);
             // The cartridge colour is not supported, so every call throws IllegalError.
-            throw new PosControlException(funcName + ":Unsupported property", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported property", SetResultCode(ErrorCode.Illegal, funcName));
         }
         // 文字修飾フラグ
         private void DoRecLetterQuality(bool truth)
@@ -540,7 +540,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             if (fileVer.Length != 6)
             {
-                throw new PosControlException(funcName + ":Failed to get file version", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException(funcName + ":Failed to get file version", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             // ファーム書き込みを行うプリンタと通信を行い、デバイスのファームウェアバージョンを取得する
@@ -551,7 +551,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             index = m_rjCol.m_FWVersionMsg.IndexOf(COMPARE_STRING);
             if (index == -1)
             {
-                throw new PosControlException(funcName + ":Failed to get device version", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException(funcName + ":Failed to get device version", SetResultCode(ErrorCode.Illegal, funcName));
             }
             // The copy starts one character before the marker, and the version is then taken as
             // the 6 characters after the first "(" in what follows.
@@ -559,7 +559,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             index = pTempFW.IndexOf("(");
             if (index == -1)
             {
-                throw new PosControlException(funcName + ":Failed to get device version", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException(funcName + ":Failed to get device version", SetResultCode(ErrorCode.Illegal, funcName));
             }
             index++;
 
@@ -568,7 +568,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             if (deviceVer.Length != 6)
             {
-                throw new PosControlException(funcName + ":Failed to get file version", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException(funcName + ":Failed to get file version", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             string logWordParam = string.Format("  Param:   FileVer is {0}, DeviceVer is {1}", fileVer, deviceVer);
@@ -619,7 +619,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // Receipt capability is required before anything else is checked.
             if (!m_CapRecPresent)
             {
-                throw new PosControlException("Unauthorized device connection", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("Unauthorized device connection", SetResultCode(ErrorCode.Illegal, funcName));
             }
             // FP32Lシリーズ
             if ((m_SemaphoreDeviceName.Contains("FP32LSER")) || (m_SemaphoreDeviceName.Contains("FP32LPAR")) ||
@@ -670,7 +670,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // limit are refused.
             if ((Number < 0) || (Number > nPtrRecLineChars))
             {
-                throw new PosControlException("Illegal setting", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("Illegal setting", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             // ChangeLineChars recalculates line width, line height, the actual character count and
@@ -700,12 +700,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             if (!m_CapRecPresent)
             {
-                throw new PosControlException("Unauthorized device connection", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("Unauthorized device connection", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             // The line height cannot be set and always throws after the receipt check. It changes
             // only as a side effect of DoRecLineChars.
-            throw new PosControlException("Read Only", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException("Read Only", SetResultCode(ErrorCode.Illegal, funcName));
         }
         
         // レシートプリンタ 行の間隔
@@ -720,7 +720,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             if (!m_CapRecPresent)
             {
-                throw new PosControlException("unauthorized device connection", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("unauthorized device connection", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             int tempNumber = 0;
@@ -731,7 +731,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // Only 16 to 127 dots are accepted, both bounds included.
             if (tempNumber < 16 || tempNumber > 127)
             {
-                throw new PosControlException("Illegal setting value", SetResultCode(ErrorCode.IllegalError, funcName));
+                throw new PosControlException("Illegal setting value", SetResultCode(ErrorCode.Illegal, funcName));
             }
 
             // Spacing is never smaller than the current line height. For example, with a line
@@ -782,7 +782,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case 28597:
                     return Number;
                 default:
-                    throw new PosControlException("DoChatacterSet:Irregular settings", ErrorCode.IllegalError);
+                    throw new PosControlException("DoChatacterSet:Irregular settings", ErrorCode.Illegal);
             }
         }
         #endregion
@@ -848,7 +848,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
             // When claimed and enabled, this method and the other statistics overloads always end
             // in IllegalError.
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override void ResetStatistics()
@@ -866,7 +866,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override void ResetStatistics(StatisticCategories statistics)
@@ -885,7 +885,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override void ResetStatistics(string[] statistics)
@@ -904,7 +904,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override string RetrieveStatistic(string statistic)
@@ -923,7 +923,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override string RetrieveStatistics()
@@ -942,7 +942,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         public override string RetrieveStatistics(StatisticCategories statistics)
@@ -961,7 +961,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
         public override string RetrieveStatistics(string[] statistics)
         {
@@ -979,7 +979,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
         public override void UpdateStatistic(string name, object value)
         {
@@ -997,7 +997,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
 
         }
 
@@ -1017,7 +1017,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
 
         // 統計  
@@ -1039,7 +1039,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 PosControlException e = new PosControlException(funcName + ":DeviceEnabled Check Error", ErrorCode.Disabled);
                 throw e;
             }
-            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.IllegalError, funcName));
+            throw new PosControlException(funcName + ":Unsupported method", SetResultCode(ErrorCode.Illegal, funcName));
         }
         #endregion
 
@@ -1103,10 +1103,30 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 if (rtn != 0)
                 {
-                    throw new PosControlException("PageModePrintArea:Error", SetResultCode(ErrorCode.IllegalError, funcName));
+                    throw new PosControlException("PageModePrintArea:Error", SetResultCode(ErrorCode.Illegal, funcName));
                 }
 
             }
+        }
+
+        // Edges of the page-mode print area in dots (DoPageModePrintArea stores it in dots).
+        private void getPrintAreaPoints(out int left, out int top, out int right, out int bottom)
+        {
+            left = m_PageModePrintArea.X;
+            top = m_PageModePrintArea.Y;
+            right = m_PageModePrintArea.X + m_PageModePrintArea.Width;
+            bottom = m_PageModePrintArea.Y + m_PageModePrintArea.Height;
+        }
+
+        // Page-mode positions in dots after an item has been placed.
+        private void AdjustPageModeHorizontalPosition(int dots)
+        {
+            m_PageModeHorizontalPosition = dots;
+        }
+
+        private void AdjustPageModeVerticalPosition(int dots)
+        {
+            m_PageModeVerticalPosition = dots;
         }
         #endregion
     }

@@ -1476,9 +1476,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
             set
             {
-                // This setter leaves the field alone and hands the whole job to DoRotateSpecial,
-                // so whether m_RotateSpecial changes depends on that method.
+                // DoRotateSpecial validates the value; it is stored once it passes.
                 DoRotateSpecial(value);
+                m_RotateSpecial = value;
             }
         }
 

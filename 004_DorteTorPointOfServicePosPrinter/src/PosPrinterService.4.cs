@@ -47,7 +47,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 				throw new PosControlException("PrintBitmap:Claim Check Error", SetResultCode(ErrorCode.NotClaimed, cMethodName));
 			}
 
-			if(base.DeviceEnabled == false)
+			if(((PosCommon)this).DeviceEnabled == false)
 			{
                 LogManager.EXIT(cMethodName);
 				throw new PosControlException("PrintBitmap:DeviceEnabled Check Error", SetResultCode(ErrorCode.Disabled, cMethodName));
@@ -451,7 +451,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 throw new PosControlException("PrintMemoryBitmap:Claim Check Error", SetResultCode(ErrorCode.NotClaimed, cMethodName));
             }
 
-            if (base.DeviceEnabled == false)
+            if (((PosCommon)this).DeviceEnabled == false)
             {
                 LogManager.EXIT(cMethodName);
                 throw new PosControlException("PrintMemoryBitmap:DeviceEnabled Check Error", SetResultCode(ErrorCode.Disabled, cMethodName));

@@ -1,7 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Microsoft.PointOfService;
-using DorteTor.PointOfService.SharedObject;
 
 namespace DorteTor.PointOfService.PosPrinterSO
 {
@@ -978,9 +978,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // non-numeric text, and that happens after the block is built but before anything is
             // sent.
             iSendCount = int.Parse(pIni.SendTimeouts);
-            // The request carries the whole 512-byte array, with iSendCount passed as the send
+            // The request carries the iPrint bytes built, with iSendCount passed as the send
             // timeout.
-            AsyncOutputMonitor.Instance(DevicePath).MakeRequest(DevicePath, abytWriteCommData, RequestObject.Request.Priority.Normal, iSendCount);
+            AsyncOutputMonitor.Instance(DevicePath).MakeRequest(DevicePath, abytWriteCommData.Take(iPrint).ToArray(), RequestObject.Request.Priority.Normal, iSendCount);
             // LAN connections do not wait for a setting response and go straight to the reset
             // wait.
             if (!inf.fLAN)

@@ -6,8 +6,6 @@ using System.Drawing.Imaging;
 namespace DorteTor.PointOfService.PosPrinterSO
 {
     // Define the service object class.
-    [ServiceObject(DeviceType.PosPrinter, "FPPosPrinter",
-        "Fujitsu Isotec FP POS Printer Service Object", 1, 14)]
     public partial class PosPrinterService : PosPrinter
     {
         /// <summary>

@@ -1036,5 +1036,15 @@ namespace DorteTor.PointOfService.PosPrinterSO
             throw new PosControlException(generateSource + ":Unsupported method",
                         SetResultCode(ErrorCode.Illegal, generateSource));
         }
+
+        /// <summary>
+        /// Prints a barcode as the UPOS barcode escape (ESC|#Rs..h..w..a..t..d..e) that PrintNormal
+        /// turns into a barcode token (ESCtoBarCodeToken).
+        /// </summary>
+        public override void PrintBarCode(PrinterStation station, string data, BarCodeSymbology symbology, int height, int width, int alignment, BarCodeTextPosition textPosition)
+        {
+            string barcode = "s" + (int)symbology + "h" + height + "w" + width + "a" + alignment + "t" + (int)textPosition + "d" + data + "e";
+            PrintNormal(station, "\u001b|" + barcode.Length + "R" + barcode);
+        }
     }
 }

@@ -8,13 +8,12 @@ using Microsoft.PointOfService;
 
 namespace DorteTor.PointOfService.PosPrinterSO
 {
-    [ServiceObject(DeviceType.PosPrinter, "FPPosPrinter", "Contoso FP POS Printer Service Object", 1, 14)]
 
  
     /// <summary>
     /// FP　POSPrinter Service Object クラス
     /// </summary>
-    public class PosPrinterService : PosPrinter
+    public partial class PosPrinterService : PosPrinter
     {
         /// <summary>
         /// 規定外のメソッド以外から呼び出すのではない

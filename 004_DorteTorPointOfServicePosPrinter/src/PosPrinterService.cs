@@ -41,7 +41,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private long m_OpenResult;
         private long m_OutputID;
         internal PowerNotification m_PowerNotify;
-        private PowerState m_PowerState;
+        private PowerState _PowerState;
         private ErrorCode m_ResultCode;
         private long m_ResultCodeExtended;
         private string m_ServiceObjectDescription;
@@ -532,13 +532,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
             m_COFreezeEvents = true;
             m_SOFreezeEvents = true;
             // The queue and its lock objects are created here rather than at declaration. They
-            // must exist before any event thread starts. m_FontTypefaceListCS and h_Event are not
-            // created in this constructor.
+            // must exist before any event thread starts. h_Event is not created in this constructor.
             m_EventQueue = new List<OPOSEvent>();
             m_SOFreezeEventsCS = new object();
             m_FreezeEventsCS = new object();
             m_COFreezeEventsCS = new object();
             m_KillEventThreadCS = new object();
+            m_FontTypefaceListCS = new object();
             m_KillEventThread = false;
             m_fClearCS = new object();
             m_fClear = false;

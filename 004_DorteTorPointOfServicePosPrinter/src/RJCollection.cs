@@ -1059,12 +1059,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 {
                     if (m_PowerState == PowerState.Online)
                     {
-                        cl.m_pRj.StatusReceiveAction(2001);
+                        cl.m_pRj.StatusReceiveAction(201);
                     }
 
                     if (m_PowerState == PowerState.OffOffline)
                     {
-                        cl.m_pRj.StatusReceiveAction(2004);
+                        cl.m_pRj.StatusReceiveAction(200);
                     }
                 }
             }

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using DorteTor.PointOfService.SoCommon;
 using Microsoft.PointOfService;
 using System.Linq.Expressions;
-using DorteTor.PointOfService.SGCommon.Util;
 
 namespace DorteTor.PointOfService.PosPrinterSO
 {

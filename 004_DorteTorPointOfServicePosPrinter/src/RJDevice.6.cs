@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.PointOfService;
 using System.Drawing.Printing;
 using System.Xml.Schema;
-using DorteTor.PointOfService.PosPrinterSO.Properties;
 using NLog;
 
 namespace DorteTor.PointOfService.PosPrinterSO
@@ -1497,7 +1496,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
 
             //
-            if ((m_pPosPrinter.CapRecMarkFeed & ReceiptMarkFeeds.ToCutter) == ReceiptMarkFeeds.ToCutter)
+            if ((m_pPosPrinter.CapRecMarkFeed & PrinterMarkFeeds.ToCutter) == PrinterMarkFeeds.ToCutter)
             {
                 // カッター位置へのマーク送りに対応している時は、マーク位置合わせをしてから改行する
                 pToken.pData = new byte[16];
@@ -1528,7 +1527,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 pToken.pData[pToken.lDataLen++] = 0x6D;
             }
 
-            if ((m_pPosPrinter.CapRecMarkFeed & ReceiptMarkFeeds.ToCutter) == ReceiptMarkFeeds.ToCutter)
+            if ((m_pPosPrinter.CapRecMarkFeed & PrinterMarkFeeds.ToCutter) == PrinterMarkFeeds.ToCutter)
             {
                 pToken.pData[pToken.lDataLen++] = 0x1C;
                 pToken.pData[pToken.lDataLen++] = 0x28;

@@ -1046,7 +1046,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// <summary>
         /// NVRAMのチェック要求時に送信する必要があるコードをリストに追加する処理を行います。
         /// </summary>
-        private void AddNVRAMCheckToken(PosPrinterSO.RJDevice.SENDTOKEN pSendData)
+        private void AddNVRAMCheckToken(SENDTOKEN pSendData)
         {
             TOKEN tNVRAMToken = new TOKEN();
 
@@ -1076,7 +1076,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         ///<summary>
         ///印刷領域設定を行うエスケープシーケンスを追加
         /// </summary>
-        internal void AddPageModePrintAreaToken(PosPrinterSO.RJDevice.SENDTOKEN pSendData, int StartX, int StartY, int EndX, int EndY, PageModePrintDirection PageRotate, int Vertical, int Horizontal)
+        internal void AddPageModePrintAreaToken(SENDTOKEN pSendData, int StartX, int StartY, int EndX, int EndY, PageModePrintDirection PageRotate, int Vertical, int Horizontal)
         {
             TOKEN tWork;
             tWork = new TOKEN();
@@ -1193,7 +1193,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// 印刷方向を指定するためのエスケープシーケンスを追加
         /// </summary>
         /// <param name="value"></param>
-        internal void AddPageRotate(PosPrinterSO.RJDevice.SENDTOKEN pSendData, PageModePrintDirection value, System.Drawing.Rectangle CSPrintArea, int Vertical, int Horizontal)
+        internal void AddPageRotate(SENDTOKEN pSendData, PageModePrintDirection value, System.Drawing.Rectangle CSPrintArea, int Vertical, int Horizontal)
         {
             TOKEN tWork;
             byte[] pWorkBuff;
@@ -1301,7 +1301,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// 印刷座標（縦方向）を指定するためのエスケープシーケンスを追加
         /// </summary>
         /// <param name="value"></param>
-        internal void AddPageVertical(PosPrinterSO.RJDevice.SENDTOKEN pSendData, int value, PageModePrintDirection PageRotate)
+        internal void AddPageVertical(SENDTOKEN pSendData, int value, PageModePrintDirection PageRotate)
         {
             TOKEN tWork;
             byte[] pWorkBuff;
@@ -1351,7 +1351,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// 印刷座標（横方向）を指定するためのエスケープシーケンスを追加
         /// </summary>
         /// <param name="value"></param>
-        internal void AddPageHorizontal(PosPrinterSO.RJDevice.SENDTOKEN pSendData, int value, PageModePrintDirection PageRotate)
+        internal void AddPageHorizontal(SENDTOKEN pSendData, int value, PageModePrintDirection PageRotate)
         {
             TOKEN tWork = null;
             byte[] pWorkBuff = null;

@@ -6,7 +6,6 @@ using System.Drawing.Printing;
 using System.IO.Ports;
 using System.Threading;
 
-using DllApi;
 using Microsoft.PointOfService;
 using NLog;
 

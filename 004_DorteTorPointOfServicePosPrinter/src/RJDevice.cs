@@ -48,6 +48,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public bool fMode { get; set; }
     }
 
+    public partial class RJDevice {
     class ESC_ATTR
     {
         internal Int32 Station;
@@ -72,4 +73,5 @@ namespace DorteTor.PointOfService.PosPrinterSO
         internal Int32 Hrate;
         internal bool fPageTurn;
     }
+}
 }

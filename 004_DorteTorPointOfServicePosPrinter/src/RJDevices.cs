@@ -4,11 +4,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Drawing;
 using System.Drawing.Imaging;
-using ConvertTool;
-using DllUtility;
-using ruminatus;
 using System.Drawing.Printing;
-using PrcKernel;
 
 
 namespace DorteTor.PointOfService.PosPrinterSO
