@@ -219,6 +219,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             try
             {
+                // The service object's finalizer may have disposed the semaphore first. .NET then
+                // throws ObjectDisposedException here; Mono aborts the process instead.
+                if (m_ClaimSemaphore.SafeWaitHandle.IsClosed) throw new ObjectDisposedException("m_ClaimSemaphore");
                 m_ClaimSemaphore.Release();
             }
             catch (Exception e)
