@@ -4,11 +4,14 @@
  * service objects and the controller expect:
  *   1D 28 48 06 00 30 30 d1..d4 (job trailer)  -> 37 22 d1..d4 00 (process-ID echo)
  *   1D 61 n (automatic status back on/off)      -> 4-byte status 14|10 00 00 0F, again on every change
- *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00
+ *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00, then the automatic status
  *   10 04 n (real-time status)                  -> one status byte
  *   10 14 08 ... (clear buffers)                -> 37 25 00
  *   1D 65 "READVARI" (serial number)            -> 37 61 <serial> 0D 00 (serial: PRINTER_SERIAL)
  *   1B 70 m t1 t2 (drawer kick)                 -> the drawer changes state (status bit 0x04 = closed)
+ * Automatic status is on from the connection (as the printer's settings keep it) until 1D 61 00.
+ * Signals stand for the operator: SIGUSR1 opens or closes the cover (status bit 0x20), SIGUSR2 ends
+ * or refills the paper (0x0F in the third byte); each change goes out as automatic status.
  * Everything else is what it prints: it is appended to the output file (argument 1, default
  * printer-output.txt), text as it is, LF as a new line, other control bytes as <XX>, NULs left out.
  * Usage: PrinterStandIn [output-file]
@@ -28,7 +31,8 @@
 typedef struct { int fd, asb, len; unsigned char buf[65536]; } client;
 
 static client cl[MAXCL];
-static int drawer_closed = 1;
+static int drawer_closed = 1, cover_open, paper_end;
+static volatile sig_atomic_t operator_signal;
 static FILE *out;
 
 static const int TRAILER[] = { 0x1D, 0x28, 0x48, 0x06, 0x00, 0x30, 0x30, ANY, ANY, ANY, ANY };
@@ -56,9 +60,19 @@ static void reply(client *c, const void *data, int n) { send(c->fd, data, n, MSG
 
 static void status(client *c)
 {
-    unsigned char s[4] = { drawer_closed ? 0x14 : 0x10, 0x00, 0x00, 0x0F };
+    unsigned char s[4] = { (drawer_closed ? 0x14 : 0x10) | (cover_open ? 0x20 : 0), 0x00, paper_end ? 0x0F : 0x00, 0x0F };
     reply(c, s, 4);
 }
+
+/* Sends the status to every client that has automatic status on. */
+static void status_all(void)
+{
+    for (int i = 0; i < MAXCL; i++)
+        if (cl[i].fd > 0 && cl[i].asb)
+            status(&cl[i]);
+}
+
+static void on_operator(int sig) { operator_signal = sig; }
 
 /* Handles the whole commands in c->buf; keeps a cut-off one for the next data. */
 static void handle(client *c)
@@ -77,6 +91,8 @@ static void handle(client *c)
             pos += 3;
         } else if (r == 0 && (r = MATCH(c, RESET3)) == 1) {
             reply(c, "\x3B\x33\x00", 3);
+            if (c->asb)
+                status(c);  /* restarted: automatic status reports the state again */
             pos += 12;
         } else if (r == 0 && (r = MATCH(c, DLEEOT)) == 1) {
             unsigned char s = (b[2] == 1 && drawer_closed) ? 0x16 : 0x12;
@@ -93,9 +109,7 @@ static void handle(client *c)
             pos += 10;
         } else if (r == 0 && (r = MATCH(c, KICK)) == 1) {
             drawer_closed = !drawer_closed;
-            for (int i = 0; i < MAXCL; i++)
-                if (cl[i].fd > 0 && cl[i].asb)
-                    status(&cl[i]);
+            status_all();
             pos += 5;
         } else if (r == -1) {
             break;
@@ -127,6 +141,8 @@ int main(int argc, char **argv)
         return 1;
     }
     signal(SIGPIPE, SIG_IGN);
+    signal(SIGUSR1, on_operator);
+    signal(SIGUSR2, on_operator);
     printf("PrinterStandIn listening on 127.0.0.1:%d\n", ntohs(addr.sin_port));
     fflush(stdout);
     for (;;) {
@@ -137,7 +153,16 @@ int main(int argc, char **argv)
             p[i + 1].fd = cl[i].fd > 0 ? cl[i].fd : -1;
             p[i + 1].events = POLLIN;
         }
-        if (poll(p, MAXCL + 1, -1) < 0)
+        if (operator_signal) {
+            if (operator_signal == SIGUSR1)
+                cover_open = !cover_open;
+            else
+                paper_end = !paper_end;
+            operator_signal = 0;
+            status_all();
+        }
+        /* a signal interrupts the wait or is seen within 100 ms */
+        if (poll(p, MAXCL + 1, 100) <= 0)
             continue;
         if (p[0].revents & POLLIN) {
             int fd = accept(lfd, NULL, NULL);
@@ -145,6 +170,7 @@ int main(int argc, char **argv)
                 if (cl[i].fd <= 0) {
                     memset(&cl[i], 0, sizeof cl[i]);
                     cl[i].fd = fd;
+                    cl[i].asb = 1;
                     fd = -1;
                 }
             if (fd >= 0)

@@ -176,6 +176,21 @@ namespace Tests.PrinterSO
         }
 
         [Fact]
+        public void CoverAndPaperComeAsStatusUpdates()
+        {
+            // the printer stand-in's operator: SIGUSR1 cover, SIGUSR2 paper
+            Func<string, bool> signal = sig => Process.Start("kill", "-" + sig + " " + p.Printer.Id).WaitForExit(5000);
+            signal("USR1");
+            Assert.True(p.WaitStatus(11));
+            signal("USR1");
+            Assert.True(p.WaitStatus(12));
+            signal("USR2");
+            Assert.True(p.WaitStatus(24));
+            signal("USR2");
+            Assert.True(p.WaitStatus(26));
+        }
+
+        [Fact]
         public void PowerOffAndOnOfThePrinterComeAsStatusUpdates()
         {
             p.Printer.Kill();
