@@ -30,6 +30,7 @@ namespace Tests.PrinterSO
             free.Stop();
             // The SO starts the controller, which inherits the port of the printer stand-in.
             Environment.SetEnvironmentVariable("FTFPCP_PORT", Port.ToString());
+            WaitForControllers();
             So = PrinterJobTests.Create("localhost",
                 "      <Property Name=\"PrinterControllerPath\" Value=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintController") + "\" />\n" +
                 "      <Property Name=\"PrinterSerialNo\" Value=\"0000000001\" />\n");
@@ -70,7 +71,13 @@ namespace Tests.PrinterSO
             So.Release();
             So.Close();
             Printer.Kill();
-            // The controller ends by itself a few seconds after its last SO unregisters.
+            WaitForControllers();
+        }
+
+        /// <summary>A controller ends by itself a few seconds after its last SO unregisters; one still
+        /// running would take the next SO's registration with its own printer port.</summary>
+        public static void WaitForControllers()
+        {
             foreach (Process p in Process.GetProcessesByName("PrintController")) p.WaitForExit(15000);
         }
     }
@@ -83,6 +90,14 @@ namespace Tests.PrinterSO
         public PrinterJobTests(EnabledPrinter printer) { p = printer; }
 
         internal static PosPrinter Create(string devicePath, string extraProperties = "")
+        {
+            WriteConfiguration(devicePath, extraProperties);
+            var explorer = new PosExplorer(null);
+            return (PosPrinter)explorer.CreateInstance(explorer.GetDevice(DeviceType.PosPrinter, "Printer1"));
+        }
+
+        /// <summary>Writes Configuration.xml with the printer and makes its folder the working directory.</summary>
+        internal static void WriteConfiguration(string devicePath, string extraProperties)
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             string config = Path.Combine(dir, "C:/ProgramData/Microsoft/Point Of Service/Configuration");
@@ -97,8 +112,6 @@ namespace Tests.PrinterSO
                 extraProperties +
                 "    </Device>\n  </ServiceObject>\n</PointOfServiceConfig>\n");
             Directory.SetCurrentDirectory(dir);
-            var explorer = new PosExplorer(null);
-            return (PosPrinter)explorer.CreateInstance(explorer.GetDevice(DeviceType.PosPrinter, "Printer1"));
         }
 
         [Fact]

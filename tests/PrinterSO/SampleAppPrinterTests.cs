@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.PrinterSO
+{
+    [Collection("WorkingDirectory")]
+    public class SampleAppPrinterTests
+    {
+        [Fact]
+        public void SampleApplicationOpensAndClosesThePrinter()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Environment.SetEnvironmentVariable("FTFPCP_PORT", port.ToString());
+            EnabledPrinter.WaitForControllers();
+            string bin = AppDomain.CurrentDomain.BaseDirectory, previous = Directory.GetCurrentDirectory();
+            PrinterJobTests.WriteConfiguration("localhost",
+                "      <Property Name=\"PrinterControllerPath\" Value=\"" + Path.Combine(bin, "PrintController") + "\" />\n" +
+                "      <Property Name=\"PrinterSerialNo\" Value=\"0000000001\" />\n");
+            Process printer = Process.Start(new ProcessStartInfo(Path.Combine(bin, "PrinterStandIn"), "out.txt") { UseShellExecute = false });
+            try
+            {
+                using (var form = new global::SampleApplication.Form1())
+                {
+                    form.Show();
+                    Control text = form.Controls.Find("textBox1", true)[0];
+                    ((Button)form.Controls.Find("button_PDeviceOpen", true)[0]).PerformClick();
+                    Assert.True(text.Text.Contains("PP : DeviceEnabled(true) = Success"), text.Text);
+                    Application.DoEvents();
+                    ((Button)form.Controls.Find("button_PDeviceClose", true)[0]).PerformClick();
+                    Assert.True(text.Text.Contains("PP : Close = Success"), text.Text);
+                }
+            }
+            finally
+            {
+                printer.Kill();
+                Directory.SetCurrentDirectory(previous);
+                EnabledPrinter.WaitForControllers();
+            }
+        }
+    }
+}
