@@ -519,7 +519,7 @@ namespace WindowsFormsApp2
             // against the current directory. For example, with startup folder C:\Media\Driver and
             // current directory C:\Media\Driver, the source "..\Driver" names C:\Media\Driver
             // itself.
-            string[] pathtype = Application.StartupPath.Split('\\');
+            string[] pathtype = Application.StartupPath.Split(Path.DirectorySeparatorChar);
             string source = "..\\" + pathtype[pathtype.Length - 1];
             Directory_Copy(source, path, true);
             DirectoryInfo dir = new DirectoryInfo(path);
@@ -531,7 +531,7 @@ namespace WindowsFormsApp2
         public void Install_Step2(string path)
         {
             Array files = setup.ShortcutFile;
-            string root = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + "\\" + setup.ShortcutRootFolder[0];
+            string root = CommonPrograms + "\\" + setup.ShortcutRootFolder[0];
             if (!Directory.Exists(root))
             {
                 Directory.CreateDirectory(root);
@@ -547,9 +547,9 @@ namespace WindowsFormsApp2
                 // ShortcutName is indexed in step with ShortcutFile, so it needs at least as many
                 // entries.
                 string shortcutFile = root + "\\" + setup.ShortcutFolder[0] + "\\" + setup.ShortcutName[i] + ".lnk";
-                // The COM object created from this CLSID is cast to WshShell. If it cannot be
+                // The shell object (COM CLSID 72C24DD5-D70A-438B-8A42-98424B88AFB8 on Windows). If it cannot be
                 // created, the exception propagates and Install_All rolls back with step 2.
-                IWshRuntimeLibrary.WshShell shell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
+                IWshRuntimeLibrary.WshShell shell = new IWshRuntimeLibrary.WshShell();
                 IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(shortcutFile);
                 shortcut.TargetPath = targetFile;
                 // Only the second shortcut gets a working directory, the SetupTool subfolder of
@@ -562,9 +562,12 @@ namespace WindowsFormsApp2
                 shortcut.IconLocation = targetFile + ",0";
                 shortcut.Save();
                 // Both COM objects are released on every pass because a new shell is created per
-                // shortcut.
-                Marshal.FinalReleaseComObject(shortcut);
-                Marshal.FinalReleaseComObject(shell);
+                // shortcut. The stand-in's objects are no COM objects.
+                if (Marshal.IsComObject(shell))
+                {
+                    Marshal.FinalReleaseComObject(shortcut);
+                    Marshal.FinalReleaseComObject(shell);
+                }
             }
         }
 
@@ -640,7 +643,7 @@ namespace WindowsFormsApp2
             // uninstall key.
             if (step >= 2)
             {
-                string shortcut = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + "\\" + setup.ShortcutRootFolder[0];
+                string shortcut = CommonPrograms + "\\" + setup.ShortcutRootFolder[0];
                 if (Directory.Exists(shortcut))
                 {
                     Directory.Delete(shortcut, true);
@@ -793,6 +796,19 @@ namespace WindowsFormsApp2
             if (!mutex.WaitOne(0, false))
             {
                 Environment.Exit(0);
+            }
+        }
+
+        /// <summary>
+        /// The common Programs menu folder. Mono has none (GetFolderPath gives ""), so Windows' own is named,
+        /// under the working directory; Mono maps the "\" joins of absolute paths only (MONO_IOMAP=all).
+        /// </summary>
+        public static string CommonPrograms
+        {
+            get
+            {
+                string programs = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms);
+                return programs != "" ? programs : Path.GetFullPath(@"C:\ProgramData\Microsoft\Windows\Start Menu\Programs");
             }
         }
 

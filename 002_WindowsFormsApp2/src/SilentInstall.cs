@@ -31,7 +31,8 @@ namespace WindowsFormsApp2
 
         private void SilentInstall_Shown(object sender, EventArgs e)
         {
-            this.Visible = false;
+            // With /p, Mono raises Shown inside Load (see Application.DoEvents there); the window stays.
+            this.Visible = ProgressBarFlg;
         }
 
         /// <summary>
@@ -101,6 +102,8 @@ namespace WindowsFormsApp2
                         if (ProgressBarFlg)
                         {
                             this.Visible = true;
+                            // Mono shows the window only once its queued messages are handled.
+                            Application.DoEvents();
                             SilentInstall_All();
                         }
                         else
@@ -263,9 +266,9 @@ namespace WindowsFormsApp2
             }
 
             //ショートカット
-            if ((step >= 2) && Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms)+"\\"+setup.ShortcutRootFolder[0]))
+            if ((step >= 2) && Directory.Exists(Install.CommonPrograms+"\\"+setup.ShortcutRootFolder[0]))
             {
-                Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms)+"\\"+setup.ShortcutRootFolder[0], true);
+                Directory.Delete(Install.CommonPrograms+"\\"+setup.ShortcutRootFolder[0], true);
             }
 
             //レジストリ削除
