@@ -123,6 +123,7 @@ namespace WindowsFormsApp2
 
         private void InitializeComponent()
         {
+            // The same icon as SilentInstall's.
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SilentInstall));
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
             this.label_comment = new System.Windows.Forms.Label();
