@@ -219,6 +219,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             try
             {
+                // The service object's finalizer may have disposed the semaphore first. .NET then
+                // throws ObjectDisposedException here; Mono aborts the process instead.
+                if (m_ClaimSemaphore.SafeWaitHandle.IsClosed) throw new ObjectDisposedException("m_ClaimSemaphore");
                 m_ClaimSemaphore.Release();
             }
             catch (Exception e)
@@ -1059,12 +1062,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 {
                     if (m_PowerState == PowerState.Online)
                     {
-                        cl.m_pRj.StatusReceiveAction(2001);
+                        cl.m_pRj.StatusReceiveAction(201);
                     }
 
                     if (m_PowerState == PowerState.OffOffline)
                     {
-                        cl.m_pRj.StatusReceiveAction(2004);
+                        cl.m_pRj.StatusReceiveAction(200);
                     }
                 }
             }
