@@ -2832,6 +2832,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     Response = AsyncOutputMonitor.Instance(DevicePath).GetResponse(DevicePath, ResponseObject.Response.ResponseApi.Read, 0);
                     if (Response != null)
                     {
+                        // The reply is left for the receive path, which reads the version from it.
+                        lock (AsyncOutputMonitor.Instance(DevicePath).ResponsesCS)
+                        {
+                            AsyncOutputMonitor.Instance(DevicePath).ReadReponsesCache.Enqueue(Response);
+                        }
                         break;
                     }
                     if (sw.ElapsedMilliseconds > timeout)

@@ -559,20 +559,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
         internal const Int32 ERR_INVALID_TOOMANY_MACROPDF417 = 22220;
         internal const Int32 ERR_INVALID_TOOMUCH_MACROPDF417_CB = 22221;
 
-        // DataMatrix (ECC200) sizing for GetBarCodeData: the smallest symbol of the wanted shape,
-        // or the size asked for, that holds the data in ASCII encodation (a digit pair or an ASCII
-        // byte takes one codeword, a byte above 127 two). Columns, rows, data codewords:
-        private static readonly int[][] DataMatrixSizes = {
-            new[]{ 10, 10, 3 }, new[]{ 12, 12, 5 }, new[]{ 14, 14, 8 }, new[]{ 16, 16, 12 },
-            new[]{ 18, 18, 18 }, new[]{ 20, 20, 22 }, new[]{ 22, 22, 30 }, new[]{ 24, 24, 36 },
-            new[]{ 26, 26, 44 }, new[]{ 32, 32, 62 }, new[]{ 36, 36, 86 }, new[]{ 40, 40, 114 },
-            new[]{ 44, 44, 144 }, new[]{ 48, 48, 174 }, new[]{ 52, 52, 204 }, new[]{ 64, 64, 280 },
-            new[]{ 72, 72, 368 }, new[]{ 80, 80, 456 }, new[]{ 88, 88, 576 }, new[]{ 96, 96, 696 },
-            new[]{ 104, 104, 816 }, new[]{ 120, 120, 1050 }, new[]{ 132, 132, 1304 }, new[]{ 144, 144, 1558 },
-            new[]{ 18, 8, 5 }, new[]{ 32, 8, 10 }, new[]{ 26, 12, 16 }, new[]{ 36, 12, 22 },
-            new[]{ 36, 16, 32 }, new[]{ 48, 16, 49 },
-        };
-
+        // DataMatrix (ECC200) sizing for GetBarCodeData: the smallest symbol of RJDevice.DMMatrix (rows,
+        // columns, digits it holds, ...) of the wanted shape, or the size asked for, that holds the data in
+        // ASCII encodation (a digit pair or an ASCII byte takes one codeword, a byte above 127 two; a
+        // codeword holds two digits).
         internal static bool DataMatrixInitialize(ref EncodeControlBlock_DM block)
         {
             return block.pucDataBuffer != null && block.lDataLength > 0;
@@ -589,13 +579,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 else if (b > 127)
                     codewords++;
             }
-            foreach (int[] size in DataMatrixSizes)
+            foreach (long[] size in RJDevice.DMMatrix)
             {
                 if ((size[0] == size[1]) != (block.sSymbolType == SYMBOLTYPE_DATAMATRIX_SQUARE)) continue;
-                if (block.sSymbolSizeX != SYMBOLSIZE_AUTO && (block.sSymbolSizeX != size[0] || block.sSymbolSizeY != size[1])) continue;
-                if (codewords > size[2]) continue;
-                block.Result.sSymbolRealSizeX = (Int16)size[0];
-                block.Result.sSymbolRealSizeY = (Int16)size[1];
+                if (block.sSymbolSizeX != SYMBOLSIZE_AUTO && (block.sSymbolSizeX != size[1] || block.sSymbolSizeY != size[0])) continue;
+                if (codewords * 2 > size[2]) continue;
+                block.Result.sSymbolRealSizeX = (Int16)size[1];
+                block.Result.sSymbolRealSizeY = (Int16)size[0];
                 return block.Result;
             }
             block.Result.lErrorCode = ERR_INVALID_TOOMUCHDATA;

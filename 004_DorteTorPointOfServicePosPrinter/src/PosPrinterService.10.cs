@@ -577,13 +577,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // Each 6-digit version is split by 100 into its leading four digits and its last two
             // digits. For example, 123456 gives 1234 and 56. int.Parse throws if either string
             // holds non-digits.
-            if (int.Parse(fileVer) / 100 == int.Parse(deviceVer) / 100)
             {
                 if (int.Parse(fileVer) / 100 > int.Parse(deviceVer) / 100)
                 {
                     return 1;   // プリンタの西暦  vs FW書き込みファイルの西暦 
                 }
-                else if (int.Parse(fileVer) % 100 == int.Parse(deviceVer) % 100)
+                else if (int.Parse(fileVer) == int.Parse(deviceVer))
                 {
                     // 2 is returned only when all six digits match.
                     return 2;   // プリンタのアルファベット vs FW書き込みファイルのアルファベット
@@ -593,9 +592,70 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     return 3;   // プリンタのアルファベット vs FW書き込みファイルのアルファベット
                 }
             }
-            // 5 is returned when the leading four digits differ, and also when they match but the
-            // last two do not.
+            // 5 is returned when the leading four digits match but the last two do not.
             return 5;   // 弊社独自の処理でプリンタのファームバージョンがFW書き込みファイルの文字列と比較する
+        }
+
+        /// <summary>
+        /// Asks the printer for its firmware version, whose reply the receive path puts in
+        /// m_rjCol.m_FWVersionMsg, and compares it with the version in the file name (DoFwVersionCheck).
+        /// </summary>
+        public override CompareFirmwareResult CompareFirmwareVersion(string firmwareFileName)
+        {
+            string funcName = "CPOSPrinter::CompareFirmwareVersion";
+            LogManager.ENTERIN(funcName);
+            LogManager.ENTERIN(string.Format("  Param:   FileName is {0}", firmwareFileName));
+
+            if (!Claimed)
+            {
+                throw new PosControlException(funcName + ":Claim Check Error", SetResultCode(ErrorCode.NotClaimed, funcName));
+            }
+            if (!DeviceEnabled)
+            {
+                throw new PosControlException(funcName + ":DeviceEnabled Check Error", SetResultCode(ErrorCode.Disabled, funcName));
+            }
+            m_rjCol.Set_FWVersionCheck(true);
+            DirectIO_HexDataSync(0, "1D6552454144464958");      // GS e READFIX
+            for (int wait = 0; m_rjCol.Get_FWVersionCheck() && wait < int.Parse(inf.SendTimeouts); wait += 100)
+            {
+                Thread.Sleep(100);
+            }
+            switch (DoFwVersionCheck(firmwareFileName))
+            {
+                case 1:
+                    return CompareFirmwareResult.Newer;
+                case 2:
+                    return CompareFirmwareResult.Same;
+                case 3:
+                    return CompareFirmwareResult.Older;
+                default:
+                    return CompareFirmwareResult.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// Queues the firmware file name as token 502: the output thread sends the file
+        /// (CommDevice.DoUpdateFirmware) and reports progress and result as StatusUpdate events.
+        /// </summary>
+        public override void UpdateFirmware(string firmwareFileName)
+        {
+            string funcName = "CPOSPrinter::UpdateFirmware";
+            LogManager.ENTERIN(funcName);
+            LogManager.ENTERIN(string.Format("  Param:   FileName is {0}", firmwareFileName));
+
+            if (!Claimed)
+            {
+                throw new PosControlException(funcName + ":Claim Check Error", SetResultCode(ErrorCode.NotClaimed, funcName));
+            }
+            if (!DeviceEnabled)
+            {
+                throw new PosControlException(funcName + ":DeviceEnabled Check Error", SetResultCode(ErrorCode.Disabled, funcName));
+            }
+            SENDTOKEN st = m_comm.MakeSendToken(PrinterStation.Receipt, m_pRj, m_pRj.ESCCallBack);
+            m_pRj.AddUpdFirmWToken(firmwareFileName, ref st);
+            long outputId = 0;
+            m_pRj.OutputDevice(st, true, 1, ref outputId);
+            SetResultCode(ErrorCode.Success, funcName);
         }
 
         #endregion

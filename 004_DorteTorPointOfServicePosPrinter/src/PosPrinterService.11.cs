@@ -240,6 +240,15 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
         }
 
+        public override bool CapUpdateFirmware
+        {
+            get
+            {
+                LogManager.logger.Info("Prop Get  {0}{1}{2}", "CapUpdateFirmware ", "is ", m_CapUpdateFirmware);
+                return m_CapUpdateFirmware;
+            }
+        }
+
         /// <summary>
         /// CapPowerReporting プロパティ
         /// 電源の状態報告が使用できるかを判定するプロパティ

@@ -47,7 +47,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// <summary>
         /// DataMatrix SizeTable #8x18 W,H,Data,Check,1ZigCounts
         /// </summary>
-        private long[][] DMMatrix =  {
+        internal static long[][] DMMatrix =  {
                             new long[]{  8,  18,   10,    6,    5 },
                             new long[]{  8,  32,   20,   13,   10 },
                             new long[]{ 10,  10,    6,    3,    1 },

@@ -39,4 +39,5 @@ namespace Microsoft.PointOfService
     public enum LineStyle { SingleSolid = 1 }
     public enum BarCodeSymbology { Itf = 106 }
     public enum BarCodeTextPosition { Below = -13 }
+    public enum CompareFirmwareResult { Older = 1, Same = 2, Newer = 3, Different = 4, Unknown = 5 }
 }

@@ -82,6 +82,13 @@ namespace Microsoft.PointOfService
             throw new PosControlException("UpdateFirmware is not supported", ErrorCode.Illegal);
         }
 
+        public virtual bool CapUpdateFirmware { get { return false; } }
+
+        public virtual CompareFirmwareResult CompareFirmwareVersion(string firmwareFileName)
+        {
+            throw new PosControlException("CompareFirmwareVersion is not supported", ErrorCode.Illegal);
+        }
+
         public abstract event DirectIOEventHandler DirectIOEvent;
         public abstract event StatusUpdateEventHandler StatusUpdateEvent;
     }

@@ -14,7 +14,7 @@ namespace Tests.PrinterSO
     /// An enabled printer SO from PosExplorer, with its PrintController and the LAN printer stand-in (on
     /// "localhost", so that the controller tests on 127.0.0.1 do not meet it).
     /// </summary>
-    public sealed class EnabledPrinter : IDisposable
+    public class EnabledPrinter : IDisposable
     {
         public readonly string Dir;
         public readonly int Port;
@@ -22,7 +22,9 @@ namespace Tests.PrinterSO
         public readonly BlockingCollection<int> Status = new BlockingCollection<int>();
         public Process Printer;
 
-        public EnabledPrinter()
+        public EnabledPrinter() : this("localhost", "") { }
+
+        protected EnabledPrinter(string devicePath, string extraProperties)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -31,9 +33,9 @@ namespace Tests.PrinterSO
             // The SO starts the controller, which inherits the port of the printer stand-in.
             Environment.SetEnvironmentVariable("FTFPCP_PORT", Port.ToString());
             WaitForControllers();
-            So = PrinterJobTests.Create("localhost",
+            So = PrinterJobTests.Create(devicePath,
                 "      <Property Name=\"PrinterControllerPath\" Value=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintController") + "\" />\n" +
-                "      <Property Name=\"PrinterSerialNo\" Value=\"0000000001\" />\n");
+                "      <Property Name=\"PrinterSerialNo\" Value=\"0000000001\" />\n" + extraProperties);
             Dir = Directory.GetCurrentDirectory();
             StartPrinter();
             So.StatusUpdateEvent += (s, e) => Status.Add(e.Status);

@@ -12,7 +12,7 @@ namespace Tests.PrinterSO
     public class SampleAppPrinterTests
     {
         [Fact]
-        public void SampleApplicationOpensAndClosesThePrinter()
+        public void SampleApplicationOpensPrintsAndClosesThePrinter()
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -24,6 +24,7 @@ namespace Tests.PrinterSO
             PrinterJobTests.WriteConfiguration("localhost",
                 "      <Property Name=\"PrinterControllerPath\" Value=\"" + Path.Combine(bin, "PrintController") + "\" />\n" +
                 "      <Property Name=\"PrinterSerialNo\" Value=\"0000000001\" />\n");
+            File.Copy(Path.Combine(bin, "logo.bmp"), "logo.bmp");
             Process printer = Process.Start(new ProcessStartInfo(Path.Combine(bin, "PrinterStandIn"), "out.txt") { UseShellExecute = false });
             try
             {
@@ -34,9 +35,21 @@ namespace Tests.PrinterSO
                     ((Button)form.Controls.Find("button_PDeviceOpen", true)[0]).PerformClick();
                     Assert.True(text.Text.Contains("PP : DeviceEnabled(true) = Success"), text.Text);
                     Application.DoEvents();
+                    ((Button)form.Controls.Find("button_Receipt", true)[0]).PerformClick();
+                    Assert.True(text.Text.Contains("PP : Receipt Print = Success"), text.Text);
+                    ((Button)form.Controls.Find("button_RotatePrint", true)[0]).PerformClick();
+                    Assert.True(text.Text.Contains("PP : Rotate Print = Success"), text.Text);
+                    Application.DoEvents();
                     ((Button)form.Controls.Find("button_PDeviceClose", true)[0]).PerformClick();
                     Assert.True(text.Text.Contains("PP : Close = Success"), text.Text);
                 }
+                // the receipt: logo, text, ITF barcode; the coupon in page mode turned right
+                string printed = File.ReadAllText("out.txt");
+                Assert.Contains("<1B>a<01>[image 384x96]", printed);
+                Assert.Contains("Sample Supermarket", printed);
+                Assert.Contains("[barcode ITF: 1234567890123456]", printed);
+                Assert.Contains("<1B>L<1B>T<03>", printed);
+                Assert.Contains("Save 3 dollars on Regular coffee at FIT Caffe.", printed);
             }
             finally
             {
