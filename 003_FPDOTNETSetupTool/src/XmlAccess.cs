@@ -36,7 +36,7 @@ namespace FPDOTNETSetupTool
         /// <param name="filename">(i  ) ファイル名                           </param>
         /// <param name="Lst">      (  o) 構成データ                         </param>
         /// <returns></returns>
-        public static bool XmlLoad(string filename, List<List<(string, string, string, string, string, string, string, (string, string, string))>> Lst) {
+        public static bool XmlLoad(string filename, List<List<(string, string, string, string, string, string, string, string, string, string)>> Lst) {
             string strLocalName = "";
             int int_num;
             int int_val = 0;
@@ -78,6 +78,7 @@ namespace FPDOTNETSetupTool
                                 // Indent example: at depth 2 an element Property Name="X"
                                 // Value="Y" fills "_", "_", "Property", "Name", "X", "Value", "Y".
                                 i1 = 0;
+                                Array.Clear(str_item, 0, str_item.Length);
                                 // インデントの制御
                                 for (int j = 0; j < int_num; j++)
                                 {
@@ -120,10 +121,10 @@ namespace FPDOTNETSetupTool
 
                                 // nullデータ追加
                                 if (reader.Name != "Device") {
-                                    Lst.Add(new List<(string, string, string, string, string, string, string, (string, string, string))> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], (str_item[7], str_item[8], str_item[9])), (null, null, null, null, null, null, null, (null, null, null)) });
+                                    Lst.Add(new List<(string, string, string, string, string, string, string, string, string, string)> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], str_item[7], str_item[8], str_item[9]), (null, null, null, null, null, null, null, null, null, null) });
                                 } else {
-                                    Lst[j1].Add((str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], (str_item[7], str_item[8], str_item[9])));
-                                    Lst[j1].Add((null, null, null, null, null, null, null, (null, null, null)));
+                                    Lst[j1].Add((str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], str_item[7], str_item[8], str_item[9]));
+                                    Lst[j1].Add((null, null, null, null, null, null, null, null, null, null));
                                 }
                                 // int_val set here makes the whitespace after a closing tag add
                                 // nothing, so the closing row is not stored twice.
@@ -144,7 +145,7 @@ namespace FPDOTNETSetupTool
                                     {
                                         // 自分自分の情報を格納する
                                         if (str_item[2] != null) {
-                                            Lst.Add(new List<(string, string, string, string, string, string, string, (string, string, string))> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], (str_item[7], str_item[8], str_item[9])) });
+                                            Lst.Add(new List<(string, string, string, string, string, string, string, string, string, string)> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], str_item[7], str_item[8], str_item[9]) });
                                         }
                                         for (int j3x = 0; j3x < 10; j3x++)
                                         {
@@ -156,13 +157,13 @@ namespace FPDOTNETSetupTool
                                         // close right away with a null row.
                                         if (strLocalName != "Device")
                                         {
-                                            Lst[j1].Add((null, null, null, null, null, null, null, (null, null, null)));
+                                            Lst[j1].Add((null, null, null, null, null, null, null, null, null, null));
                                             j1++;
                                         }
                                     }
                                     else // A type not in an element or element order.
                                     {
-                                        Lst[j1].Add((str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], (str_item[7], str_item[8], str_item[9])));
+                                        Lst[j1].Add((str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], str_item[7], str_item[8], str_item[9]));
                                     }
                                 }
                                 int_val = 0;
@@ -192,7 +193,7 @@ namespace FPDOTNETSetupTool
                                     str_item[i1] = reader.Value;
                                     i1++;
                                 }
-                                Lst.Add(new List<(string, string, string, string, string, string, string, (string, string, string))> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], (str_item[7], str_item[8], str_item[9])), (null, null, null, null, null, null, null, (null, null, null))});
+                                Lst.Add(new List<(string, string, string, string, string, string, string, string, string, string)> { (str_item[0], str_item[1], str_item[2], str_item[3], str_item[4], str_item[5], str_item[6], str_item[7], str_item[8], str_item[9]), (null, null, null, null, null, null, null, null, null, null)});
                                 j1++;
                                 // int_val = 1 makes the whitespace after the declaration add
                                 // nothing, since the declaration block has already been added.
@@ -221,11 +222,11 @@ namespace FPDOTNETSetupTool
 
                 // The list ends with a copy of Data.Init_List[30]; every caller walks rows until
                 // Item1 is null, so this row has to be the last one or the walks run past the end.
-                Lst.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[30]));
+                Lst.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[30]));
             }
             else
             {
-                Lst.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[30]));
+                Lst.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[30]));
             }
             return boolPurge;
         }
@@ -270,22 +271,22 @@ namespace FPDOTNETSetupTool
                     {
                         if (Data.Work_List[x][y].Item4 == "Property" && Data.Work_List[x][y].Item6 == "PrinterName")
                         {
-                            if (Data.Work_List[x][y].Item8.Item1 == "FP2000")
+                            if (Data.Work_List[x][y].Item8 == "FP2000")
                             {
                                 cnt3x = 2;
                                 int_val++;
                             }
-                            else if (Data.Work_List[x][y].Item8.Item1 == "FP2100")
+                            else if (Data.Work_List[x][y].Item8 == "FP2100")
                             {
                                 cnt3x = 5;
                                 int_val++;
                             }
-                            else if (Data.Work_List[x][y].Item8.Item1 == "FP2200")
+                            else if (Data.Work_List[x][y].Item8 == "FP2200")
                             {
                                 cnt3x = 8;
                                 int_val++;
                             }
-                            else if (Data.Work_List[x][y].Item8.Item1 == "FP2000L")
+                            else if (Data.Work_List[x][y].Item8 == "FP2000L")
                             {
                                 cnt3x = 11;
                                 int_val++;
@@ -293,17 +294,17 @@ namespace FPDOTNETSetupTool
                         }
                         else if (Data.Work_List[x][y].Item4 == "Property" && Data.Work_List[x][y].Item6 == "PrinterIF")
                         {
-                            if (Data.Work_List[x][y].Item8.Item1 == "USB")
+                            if (Data.Work_List[x][y].Item8 == "USB")
                             {
                                 cnt4x = 0;
                                 int_val++;
                             }
-                            else if (Data.Work_List[x][y].Item8.Item1 == "SERIAL")
+                            else if (Data.Work_List[x][y].Item8 == "SERIAL")
                             {
                                 cnt4x = 1;
                                 int_val++;
                             }
-                            else if (Data.Work_List[x][y].Item8.Item1 == "LAN")
+                            else if (Data.Work_List[x][y].Item8 == "LAN")
                             {
                                 cnt4x = 2;
                                 int_val++;
@@ -332,7 +333,7 @@ namespace FPDOTNETSetupTool
         /// </summary>
         /// <param name="List_chk">  (i  ) チェックリスト  </param>
         /// <returns></returns>
-        public static int InitCheckNo(List<List<(string, string, string, string, string, string, string, (string, string, string))>> List_chk)
+        public static int InitCheckNo(List<List<(string, string, string, string, string, string, string, string, string, string)>> List_chk)
         {
             int ix, jx;
             int int_cnt = -1;
@@ -363,22 +364,22 @@ namespace FPDOTNETSetupTool
                     {
                         if (List_chk[cnt1x][ix].Item4 == "Property" && List_chk[cnt1x][ix].Item6 == "PrinterName")
                         {
-                            if (List_chk[cnt1x][ix].Item8.Item1 == "FP2000")
+                            if (List_chk[cnt1x][ix].Item8 == "FP2000")
                             {
                                 cnt3x = 2;
                                 jx++;
                             }
-                            else if (List_chk[cnt1x][ix].Item8.Item1 == "FP2100")
+                            else if (List_chk[cnt1x][ix].Item8 == "FP2100")
                             {
                                 cnt3x = 5;
                                 jx++;
                             }
-                            else if (List_chk[cnt1x][ix].Item8.Item1 == "FP2200")
+                            else if (List_chk[cnt1x][ix].Item8 == "FP2200")
                             {
                                 cnt3x = 8;
                                 jx++;
                             }
-                            else if (List_chk[cnt1x][ix].Item8.Item1 == "FP2000L")
+                            else if (List_chk[cnt1x][ix].Item8 == "FP2000L")
                             {
                                 cnt3x = 11;
                                 jx++;
@@ -386,17 +387,17 @@ namespace FPDOTNETSetupTool
                         }
                         else if (List_chk[cnt1x][ix].Item4 == "Property" && List_chk[cnt1x][ix].Item6 == "PrinterIF")
                         {
-                            if (List_chk[cnt1x][ix].Item8.Item1 == "USB")
+                            if (List_chk[cnt1x][ix].Item8 == "USB")
                             {
                                 cnt2x = 0;
                                 jx++;
                             }
-                            else if (List_chk[cnt1x][ix].Item8.Item1 == "SERIAL")
+                            else if (List_chk[cnt1x][ix].Item8 == "SERIAL")
                             {
                                 cnt2x = 1;
                                 jx++;
                             }
-                            else if (List_chk[cnt1x][ix].Item8.Item1 == "LAN")
+                            else if (List_chk[cnt1x][ix].Item8 == "LAN")
                             {
                                 cnt2x = 2;
                                 jx++;
@@ -405,14 +406,14 @@ namespace FPDOTNETSetupTool
                         if (jx >= 2)
                         {
                             Data.Work_List.Clear();
-                                Data.Work_List.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[cnt3x + cnt2x + cnt4x]));
-                                Data.Work_List.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[30]));
+                                Data.Work_List.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[cnt3x + cnt2x + cnt4x]));
+                                Data.Work_List.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[30]));
                                 // InitCheck writes the device values into Work_List[0], which is a
                                 // copy, so Data.Init_List is not changed; that copy then takes the
                                 // old block's place in List_chk.
                                 InitCheck(List_chk[cnt1x], Data.Work_List[0]);
                                 List_chk.RemoveAt(cnt1x);
-                                List_chk.Insert(cnt1x, new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Work_List[0]));
+                                List_chk.Insert(cnt1x, new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Work_List[0]));
                             break;
                         }
                     }
@@ -426,7 +427,7 @@ namespace FPDOTNETSetupTool
         /// </summary>
         /// <param name="List_chk"> (i  ) チェック対象データ  </param>
         /// <param name="List_org"> (i  ) 初期値データ      </param>
-        public static void InitCheck(List<(string, string, string, string, string, string, string, (string, string, string))> List_chk, List<(string, string, string, string, string, string, string, (string, string, string))> List_org)
+        public static void InitCheck(List<(string, string, string, string, string, string, string, string, string, string)> List_chk, List<(string, string, string, string, string, string, string, string, string, string)> List_org)
         {
             {
                 int cnt2x;
@@ -446,13 +447,13 @@ namespace FPDOTNETSetupTool
                                     List_org[cnt3].Item5 != List_chk[cnt2x].Item5 ||
                                     List_org[cnt3].Item6 != List_chk[cnt2x].Item6 ||
                                     List_org[cnt3].Item7 != List_chk[cnt2x].Item7 ||
-                                    List_org[cnt3].Item8.Item1 != List_chk[cnt2x].Item8.Item1 ||
-                                    List_org[cnt3].Item8.Item2 != List_chk[cnt2x].Item8.Item2 ||
-                                    List_org[cnt3].Item8.Item3 != List_chk[cnt2x].Item8.Item3)
+                                    List_org[cnt3].Item8 != List_chk[cnt2x].Item8 ||
+                                    List_org[cnt3].Item9 != List_chk[cnt2x].Item9 ||
+                                    List_org[cnt3].Item10 != List_chk[cnt2x].Item10)
                                 {
                                     // This assignment writes to List_org, so the default list
                                     // passed in is changed in place.
-                                    List_org[cnt3] = ("_", "_", "_", List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, (List_chk[cnt2x].Item8.Item1, List_chk[cnt2x].Item8.Item2, List_chk[cnt2x].Item8.Item3));
+                                    List_org[cnt3] = ("_", "_", "_", List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, List_chk[cnt2x].Item8, List_chk[cnt2x].Item9, List_chk[cnt2x].Item10);
                                 }
                                 break;
                             }
@@ -466,11 +467,11 @@ namespace FPDOTNETSetupTool
                                     List_org[cnt3].Item5 != List_chk[cnt2x].Item5 ||
                                     List_org[cnt3].Item6 != List_chk[cnt2x].Item6 ||
                                     List_org[cnt3].Item7 != List_chk[cnt2x].Item7 ||
-                                    List_org[cnt3].Item8.Item1 != List_chk[cnt2x].Item8.Item1 ||
-                                    List_org[cnt3].Item8.Item2 != List_chk[cnt2x].Item8.Item2 ||
-                                    List_org[cnt3].Item8.Item3 != List_chk[cnt2x].Item8.Item3)
+                                    List_org[cnt3].Item8 != List_chk[cnt2x].Item8 ||
+                                    List_org[cnt3].Item9 != List_chk[cnt2x].Item9 ||
+                                    List_org[cnt3].Item10 != List_chk[cnt2x].Item10)
                                 {
-                                    List_org[cnt3] = ("_", "_", "_", List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, (List_chk[cnt2x].Item8.Item1, List_chk[cnt2x].Item8.Item2, List_chk[cnt2x].Item8.Item3));
+                                    List_org[cnt3] = ("_", "_", "_", List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, List_chk[cnt2x].Item8, List_chk[cnt2x].Item9, List_chk[cnt2x].Item10);
                                 }
                                 break;
                             }
@@ -488,11 +489,11 @@ namespace FPDOTNETSetupTool
                                     List_org[cnt3].Item5 != List_chk[cnt2x].Item5 ||
                                     List_org[cnt3].Item6 != List_chk[cnt2x].Item6 ||
                                     List_org[cnt3].Item7 != List_chk[cnt2x].Item7 ||
-                                    List_org[cnt3].Item8.Item1 != List_chk[cnt2x].Item8.Item1 ||
-                                    List_org[cnt3].Item8.Item2 != List_chk[cnt2x].Item8.Item2 ||
-                                    List_org[cnt3].Item8.Item3 != List_chk[cnt2x].Item8.Item3)
+                                    List_org[cnt3].Item8 != List_chk[cnt2x].Item8 ||
+                                    List_org[cnt3].Item9 != List_chk[cnt2x].Item9 ||
+                                    List_org[cnt3].Item10 != List_chk[cnt2x].Item10)
                                 {
-                                    List_org[cnt3] = ("_", "_", List_chk[cnt2x].Item3, List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, (List_chk[cnt2x].Item8.Item1, List_chk[cnt2x].Item8.Item2, List_chk[cnt2x].Item8.Item3));
+                                    List_org[cnt3] = ("_", "_", List_chk[cnt2x].Item3, List_chk[cnt2x].Item4, List_chk[cnt2x].Item5, List_chk[cnt2x].Item6, List_chk[cnt2x].Item7, List_chk[cnt2x].Item8, List_chk[cnt2x].Item9, List_chk[cnt2x].Item10);
                                 }
                                 break;
                             }
@@ -594,9 +595,9 @@ namespace FPDOTNETSetupTool
                             str_item[4] = Reg_List[ix][jx].Item5;
                             str_item[5] = Reg_List[ix][jx].Item6;
                             str_item[6] = Reg_List[ix][jx].Item7;
-                            str_item[7] = Reg_List[ix][jx].Item8.Item1;
-                            str_item[8] = Reg_List[ix][jx].Item8.Item2;
-                            str_item[9] = Reg_List[ix][jx].Item8.Item3;
+                            str_item[7] = Reg_List[ix][jx].Item8;
+                            str_item[8] = Reg_List[ix][jx].Item9;
+                            str_item[9] = Reg_List[ix][jx].Item10;
 
 
                             zx = 0;
@@ -753,18 +754,18 @@ namespace FPDOTNETSetupTool
         /// <summary>
         /// Puts Data.ins_dir and a backslash in front of the first value of row y in block x.
         /// </summary>
-        public static void Forder_Init(int x, int y, List<List<(string, string, string, string, string, string, string, (string, string, string))>> chg_List)
+        public static void Forder_Init(int x, int y, List<List<(string, string, string, string, string, string, string, string, string, string)>> chg_List)
         {
             chg_List[x][y] = (chg_List[x][y].Item1, chg_List[x][y].Item2, chg_List[x][y].Item3, chg_List[x][y].Item4,
-                chg_List[x][y].Item5, chg_List[x][y].Item6, chg_List[x][y].Item7, (Data.ins_dir + "\\" + chg_List[x][y].Item8.Item1, chg_List[x][y].Item8.Item2, chg_List[x][y].Item8.Item3));
+                chg_List[x][y].Item5, chg_List[x][y].Item6, chg_List[x][y].Item7, Data.ins_dir + "\\" + chg_List[x][y].Item8, chg_List[x][y].Item9, chg_List[x][y].Item10);
         }
 
         /// <summary>
         /// Reg_List is the list that XmlSave writes out, and it must end with a row whose Item1 is
         /// null.
         /// </summary>
-        public static List<List<(string, string, string, string, string, string, string, (string, string, string))>> Edit_List = new List<List<(string, string, string, string, string, string, string, (string, string, string))>>();
-        public static List<List<(string, string, string, string, string, string, string, (string, string, string))>> Reg_List = new List<List<(string, string, string, string, string, string, string, (string, string, string))>>();
-        public static List<List<(string, string, string, string, string, string, string, (string, string, string))>> WReg_List = new List<List<(string, string, string, string, string, string, string, (string, string, string))>>();
+        public static List<List<(string, string, string, string, string, string, string, string, string, string)>> Edit_List = new List<List<(string, string, string, string, string, string, string, string, string, string)>>();
+        public static List<List<(string, string, string, string, string, string, string, string, string, string)>> Reg_List = new List<List<(string, string, string, string, string, string, string, string, string, string)>>();
+        public static List<List<(string, string, string, string, string, string, string, string, string, string)>> WReg_List = new List<List<(string, string, string, string, string, string, string, string, string, string)>>();
     }
 }

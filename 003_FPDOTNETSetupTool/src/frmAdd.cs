@@ -290,7 +290,7 @@ namespace FPDOTNETSetupTool
                 {
                     // A new list is made for each row, and the tuples are value types, so later
                     // edits to Edit_List leave Init_List unchanged.
-                    XmlAccess.Edit_List.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[i]));
+                    XmlAccess.Edit_List.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[i]));
                     j++;
                     if (j > 1)
                         break;
@@ -299,7 +299,7 @@ namespace FPDOTNETSetupTool
             }
             // Row 30 is always appended after the matched rows, whatever the selection, so
             // Init_List needs at least 31 rows.
-            XmlAccess.Edit_List.Add(new List<(string, string, string, string, string, string, string, (string, string, string))>(Data.Init_List[30]));
+            XmlAccess.Edit_List.Add(new List<(string, string, string, string, string, string, string, string, string, string)>(Data.Init_List[30]));
 
             frmSettingPrinter frm = new frmSettingPrinter();
             // Hands over the main form's list and buttons, so the settings screen works on those

@@ -18,11 +18,12 @@ namespace FPDOTNETSetupTool
         public const int INVALID_HANDLE_VALUE = -1;
 
         /// <summary>
-        /// CharSet.Auto marshals these strings as UTF-16 on Windows. Each field is an inline
+        /// CharSet.Unicode marshals these strings as UTF-16, as CharSet.Auto does on Windows (Mono
+        /// takes Auto as ANSI). Each field is an inline
         /// 16-character buffer, so at most 15 characters plus a terminator come through. Field
         /// order and sizes must match the native struct.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct FTFPCPINFO
         {
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
@@ -268,15 +269,15 @@ namespace FPDOTNETSetupTool
             {
                 // 64bitOSとアプリ   
                 hSearch = FtOpenSearch();
-                Marshal.ReadByte(hSearch);
                 if (hSearch.ToInt64() == INVALID_HANDLE_VALUE) return System.IntPtr.Zero;
+                Marshal.ReadByte(hSearch);
             }
             else
             {
                 // 32bitOSまたは64bitOSで32bitアプリ
                 hSearch = FtOpenSearch32();
-                Marshal.ReadByte(hSearch);
                 if (hSearch.ToInt32() == INVALID_HANDLE_VALUE) return System.IntPtr.Zero;
+                Marshal.ReadByte(hSearch);
             }
 
             return hSearch;

@@ -487,7 +487,7 @@ namespace FPDOTNETSetupTool
                             strErrorString = "Extended(114):Cuterjam(10008)";
                             break;
                         default:
-                            strErrorString = "Extended(114):Unknown(" + errorcode + ")";
+                            strErrorString = "Extended(114):Unknown(" + errorcode.ErrorCodeExtended + ")";
                             break;
 
                     }

@@ -328,10 +328,11 @@ namespace FPDOTNETSetupTool
                             XmlAccess.Reg_List[Data.cashdrawer_regno].Insert(0x12, XmlAccess.Edit_List[1][0x12]);
                         }
                     }
-                    if (((this.errno == 0) && !this.chkCashDrawer.Checked) && this.chkCashDrawer.Checked)
+                    if ((this.errno == 0) && this.chkCashDrawer.Checked)
                     {
                         this.wait_on = 2;
                         this.printer_setupAsync();
+                        return;
                     }
                     else
                     {
