@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace FPDOTNETSetupTool
 {
-    static class Program
+    public static class Program
     {
         /// <summary>
         /// Texts of every form, read once from UIData.xml.
@@ -19,6 +19,7 @@ namespace FPDOTNETSetupTool
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            ui = new UIData();
             Start(Application.StartupPath);
             frmLan.StartDLL();
             Application.Run(new frmMain());
@@ -26,12 +27,11 @@ namespace FPDOTNETSetupTool
         }
 
         /// <summary>
-        /// Sets up what the forms read. The installer puts the tool in the SetupTool folder of the
-        /// install folder, which holds the service objects.
+        /// Sets up the data the forms read, after the texts. The installer puts the tool in the
+        /// SetupTool folder of the install folder, which holds the service objects.
         /// </summary>
         public static void Start(string exeDir)
         {
-            ui = new UIData();
             Data.exe_dir = exeDir;
             Data.ins_dir = Path.GetDirectoryName(exeDir);
             Data.regkey_dir = @"SOFTWARE\POSfor.NET\ControlAssemblies";

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using FPDOTNETSetupTool;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests.SetupTool
+{
+    // Each test starts the tool as Program.Main does, in a fresh working directory laid out by the POS for .NET
+    // stand-in's install step, and answers the dialogs it opens.
+    [Collection("WorkingDirectory")]
+    public class SetupToolTests : IDisposable
+    {
+        const string Config = @"C:\ProgramData\Microsoft\Point Of Service\Configuration\Configuration.xml";
+        readonly string previous = Directory.GetCurrentDirectory();
+        readonly List<string> messages = new List<string>();
+
+        public SetupToolTests()
+        {
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "setuptool-registry"));
+            }
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\POSfor.NET\ControlAssemblies").Close();
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(dir, "C:/ProgramData/Microsoft/Point Of Service/Configuration"));
+            Process.Start("ln", "-s \"../../../../../" + Config + "\" \"" + dir + "/C:/ProgramData/Microsoft/Point Of Service/Configuration/Configuration.xml\"").WaitForExit();
+            Directory.SetCurrentDirectory(dir);
+            // UIData reads UIData.xml beside the process's exe, here the test host; its groups go to the same fields.
+            Program.ui = (UIData)FormatterServices.GetUninitializedObject(typeof(UIData));
+            foreach (XElement group in XDocument.Load(Path.Combine(ExeDir, "UIData.xml")).Root.Elements())
+            {
+                typeof(UIData).GetField("_" + group.Name.LocalName.ToLower(), BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(Program.ui, group.Elements().Select(e => e.Value).ToArray());
+            }
+            Program.Start(ExeDir);
+        }
+
+        static readonly string ExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+
+        public void Dispose() => Directory.SetCurrentDirectory(previous);
+
+        static T Get<T>(object form, string field) =>
+            (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(form);
+
+        static void Click(Form form, string button) => form.BeginInvoke((Action)(() => Get<Button>(form, button).PerformClick()));
+
+        /// <summary>Starts the tool and shows its main form.</summary>
+        static frmMain Start(string configuration = null)
+        {
+            if (configuration != null)
+            {
+                File.WriteAllText(Config, configuration);
+            }
+            Program.Start(ExeDir);
+            var main = new frmMain();
+            main.Show();
+            return main;
+        }
+
+        /// <summary>Clicks a main-form button, then lets each step handle the topmost form in turn (a step returns false
+        /// to wait for another form); message boxes are answered with the given result and their texts kept.</summary>
+        void Drive(Form main, string button, params Func<Form, bool>[] steps)
+        {
+            int next = 0;
+            var watch = Stopwatch.StartNew();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f is frmWait == false);
+                if (next < steps.Length && top != null && top != main && steps[next](top))
+                {
+                    next++;
+                }
+                if (watch.Elapsed.TotalSeconds > 90)
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != main && f is frmWait == false).ToList())
+                    {
+                        f.DialogResult = DialogResult.Cancel;
+                    }
+                }
+            };
+            timer.Start();
+            Get<Button>(main, button).PerformClick();
+            timer.Stop();
+            Assert.Equal(steps.Length, next);
+        }
+
+        Func<Form, bool> Answer(DialogResult result) => f =>
+        {
+            if (f.GetType().Name != "MessageBoxForm")
+            {
+                return false;
+            }
+            messages.Add(Get<string>(f, "msgbox_text"));
+            f.DialogResult = result;
+            return true;
+        };
+
+        static Func<Form, bool> Add(string model, string face) => f =>
+        {
+            if (f is frmAdd add)
+            {
+                add.cmbPrinter.SelectedItem = model;
+                add.cmbIF.SelectedItem = face;
+                Click(add, "btnOK");
+                return true;
+            }
+            return false;
+        };
+
+        static Func<Form, bool> Settings(Action<frmSettingPrinter> fill) => f =>
+        {
+            if (f is frmSettingPrinter settings)
+            {
+                fill(settings);
+                Click(settings, "btnRegister");
+                return true;
+            }
+            return false;
+        };
+
+        static Func<Form, bool> Cancel<T>() => f =>
+        {
+            if (f is T)
+            {
+                Click(f, "btnCancel");
+                return true;
+            }
+            return false;
+        };
+
+        static void Lan(frmSettingPrinter f, string ip, bool drawer)
+        {
+            Get<CheckBox>(f, "chkPosPrinter").Checked = true;
+            Get<CheckBox>(f, "chkCashDrawer").Checked = drawer;
+            string[] octets = ip.Split('.');
+            for (int i = 0; i < 4; i++)
+            {
+                Get<TextBox>(f, "txtIPaddress" + (i + 1)).Text = octets[i];
+            }
+        }
+
+        static string[][] Rows(frmMain main) =>
+            main.lstPrinter.Items.Cast<ListViewItem>().Select(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
+
+        /// <summary>One device as the tool writes it, from its default block with the given path and logical name.</summary>
+        static string Device(int block, string path, string name)
+        {
+            var rows = Data.Init_List[block];
+            var lines = new List<string> { "    <Device HardwarePath=\"" + path + "\">", "      <LogicalName Name=\"" + name + "\" />" };
+            for (int i = 2; rows[i].Item4 == "Property"; i++)
+            {
+                lines.Add("      <Property Name=\"" + rows[i].Item6 + "\" Value=\"" + rows[i].Item8 + "\" />");
+            }
+            lines.Add("    </Device>");
+            return string.Join("\n", lines);
+        }
+
+        static string Configuration(string printers, string drawers) =>
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<PointOfServiceConfig Version=\"1.0\">\n" +
+            "  <ServiceObject Name=\"FPPosPrinter\" Type=\"PosPrinter\">\n" + printers + "\n  </ServiceObject>\n" +
+            "  <ServiceObject Name=\"FPCashDrawer\" Type=\"CashDrawer\">\n" + drawers + "\n  </ServiceObject>\n</PointOfServiceConfig>\n";
+
+        [Fact]
+        public void Start_ListsNothingWithoutConfiguration_AndPairsPrinterAndDrawerOfOne()
+        {
+            using (frmMain main = Start())
+            {
+                Assert.Empty(Rows(main));
+            }
+            string config = Configuration(Device(4, "127.0.0.1", "Printer1") + "\n" + Device(2, "USB", "Printer2"), Device(18, "127.0.0.1", "Drawer1"));
+            using (frmMain main = Start(config))
+            {
+                Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "", "Printer1", "Drawer1" }, new[] { "FP-2000", "USB", "000000", "Printer2", "" } }, Rows(main));
+                Assert.Equal((1, 0, 1), (frmMain.total_usb_cnt, frmMain.total_com_cnt, frmMain.total_lan_cnt));
+            }
+        }
+
+        [Fact]
+        public void Delete_RemovesTheRowsDevicesAndTheEmptiedDrawerSection()
+        {
+            string config = Configuration(Device(4, "127.0.0.1", "Printer1") + "\n" + Device(2, "USB", "Printer2"), Device(18, "127.0.0.1", "Drawer1"));
+            using (frmMain main = Start(config))
+            {
+                main.lstPrinter.Items[0].Selected = true;
+                Drive(main, "btnDelete", Answer(DialogResult.Yes));
+                Assert.Equal(new[] { new[] { "FP-2000", "USB", "000000", "Printer2", "" } }, Rows(main));
+            }
+            string saved = File.ReadAllText(Config);
+            Assert.DoesNotContain("Printer1", saved);
+            Assert.DoesNotContain("FPCashDrawer", saved);
+            Assert.Contains("Printer2", saved);
+        }
+
+        [Fact]
+        public void Register_RefusesBadAddressAndDuplicateName()
+        {
+            using (frmMain main = Start(Configuration(Device(4, "127.0.0.1", "PosPrinter"), "")))
+            {
+                Drive(main, "btnAdd", Add("FP-2100", "LAN"),
+                    Settings(f => Lan(f, "224.0.0.1", false)), Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK),
+                    Settings(f => Lan(f, "127.0.0.2", false)), Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK),
+                    Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
+                Assert.Equal(new[] { Data.msg[10, 0], Data.msg[9, 0] }, messages.Where((m, i) => i % 3 == 2));
+            }
+        }
+
+        [Fact]
+        public void XmlSave_WritesBackWhatXmlLoadRead()
+        {
+            string config = Configuration(Device(4, "127.0.0.1", "Printer1"), Device(18, "127.0.0.1", "Drawer1"));
+            File.WriteAllText(Config, config);
+            XmlAccess.XmlLoad(Config, XmlAccess.Reg_List);
+            Assert.Equal(0, XmlAccess.XmlSave(Config));
+            Assert.Equal(config, File.ReadAllText(Config));
+        }
+
+        [Fact]
+        public void InitCheckNo_PutsADeviceIntoTheDefaultBlockOfItsModelAndInterface()
+        {
+            // An FP2100 serial drawer (block 5 + 1 + 14) written with only three of its properties, in another order.
+            File.WriteAllText(Config, Configuration("", "    <Device HardwarePath=\"COM2\">\n      <LogicalName Name=\"Drawer2\" />\n" +
+                "      <Property Name=\"DrawerNo\" Value=\"2\" />\n      <Property Name=\"PrinterIF\" Value=\"SERIAL\" />\n" +
+                "      <Property Name=\"PrinterName\" Value=\"FP2100\" />\n    </Device>"));
+            XmlAccess.XmlLoad(Config, XmlAccess.Reg_List);
+            XmlAccess.InitCheckNo(XmlAccess.Reg_List);
+            var device = XmlAccess.Reg_List.First(b => b[0].Item3 == "Device");
+            Assert.Equal(Data.Init_List[20].Count, device.Count);
+            Assert.Equal(("COM2", "Drawer2", "2", "FP2100"), (device[0].Item5, device[1].Item6, device[11].Item8, device[3].Item8));
+            Assert.Equal(Data.Init_List[20][13], device[13]);
+        }
+    }
+}
