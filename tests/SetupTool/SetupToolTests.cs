@@ -66,8 +66,8 @@ namespace Tests.SetupTool
         }
 
         /// <summary>Clicks a main-form button, then lets each step handle the topmost form in turn (a step returns false
-        /// to wait for another form); message boxes are answered with the given result and their texts kept.</summary>
-        void Drive(Form main, string button, params Func<Form, bool>[] steps)
+        /// to wait for another form).</summary>
+        static void Drive(Form main, string button, params Func<Form, bool>[] steps)
         {
             int next = 0;
             var watch = Stopwatch.StartNew();
@@ -75,13 +75,13 @@ namespace Tests.SetupTool
             timer.Tick += (s, e) =>
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f is frmWait == false);
-                if (next < steps.Length && top != null && top != main && steps[next](top))
+                if (next < steps.Length && top != null && steps[next](top))
                 {
                     next++;
                 }
                 if (watch.Elapsed.TotalSeconds > 90)
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != main && f is frmWait == false).ToList())
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         f.DialogResult = DialogResult.Cancel;
                     }
@@ -93,6 +93,7 @@ namespace Tests.SetupTool
             Assert.Equal(steps.Length, next);
         }
 
+        /// <summary>Answers a message box and keeps its text.</summary>
         Func<Form, bool> Answer(DialogResult result) => f =>
         {
             if (f.GetType().Name != "MessageBoxForm")
@@ -210,6 +211,66 @@ namespace Tests.SetupTool
                     Settings(f => Lan(f, "127.0.0.2", false)), Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK),
                     Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
                 Assert.Equal(new[] { Data.msg[10, 0], Data.msg[9, 0] }, messages.Where((m, i) => i % 3 == 2));
+            }
+        }
+
+        [Fact]
+        public void AddLan_WithDrawer_WritesConfigurationAndRunsBothDevices()
+        {
+            using (frmMain main = Start())
+            {
+                Drive(main, "btnAdd", Add("FP-2000", "LAN"), Settings(f => Lan(f, "127.0.0.1", true)), Answer(DialogResult.Yes), Answer(DialogResult.OK));
+                Assert.Equal(new[] { Data.msg[6, 0], Data.msg[7, 0] }, messages);
+                Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "", "PosPrinter", "CashDrawer" } }, Rows(main));
+            }
+        }
+
+        [Fact]
+        public void Add_RefusesUsbAndSerialPrintersPastTheirLimits()
+        {
+            string config = Configuration(Device(2, "USB", "P1") + "\n" + Device(2, "USB2", "P2") + "\n" + Device(3, "COM1", "P3") + "\n" + Device(3, "COM2", "P4"), "");
+            using (frmMain main = Start(config))
+            {
+                Drive(main, "btnAdd", Add("FP-2000", "USB"), Answer(DialogResult.OK), Add("FP-2000", "COM"), Answer(DialogResult.OK), Cancel<frmAdd>());
+                Assert.Equal(new[] { "2 USB " + Data.msg[5, 0], "2 COM " + Data.msg[5, 0] }, messages);
+            }
+        }
+
+        [Fact]
+        public void Change_UncheckingThePrinter_RemovesItsDeviceAndSectionAndRewritesTheDrawer()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Data.regkey_dir, true))
+            {
+                key.SetValue("FPPosPrinter", Data.ins_dir);
+            }
+            using (frmMain main = Start(Configuration(Device(4, "127.0.0.1", "P1"), Device(18, "127.0.0.1", "D1"))))
+            {
+                main.lstPrinter.Items[0].Selected = true;
+                Drive(main, "btnChange", Settings(f => Get<CheckBox>(f, "chkPosPrinter").Checked = false), Answer(DialogResult.Yes), Answer(DialogResult.OK));
+                Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "", "", "D1" } }, Rows(main));
+            }
+            string saved = File.ReadAllText(Config);
+            Assert.DoesNotContain("FPPosPrinter", saved);
+            Assert.Contains("<LogicalName Name=\"D1\" />", saved);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Data.regkey_dir))
+            {
+                Assert.Null(key.GetValue("FPPosPrinter"));
+                Assert.Equal(Data.ins_dir, key.GetValue("FPCashDrawer"));
+            }
+        }
+
+        [Fact]
+        public void Register_ChecksEachOctetStripsLeadingZerosAndRefusesAnAddressInUse()
+        {
+            using (frmMain main = Start(Configuration(Device(4, "127.0.0.1", "P1"), "")))
+            {
+                TextBox last = null;
+                Drive(main, "btnAdd", Add("FP-2000", "LAN"),
+                    Settings(f => { Lan(f, "1.1.1.256", false); Get<TextBox>(f, "txtPLogicalName").Text = "P2"; }), Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK),
+                    Settings(f => { Lan(f, "127.0.0.001", false); last = Get<TextBox>(f, "txtIPaddress4"); }), Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK),
+                    Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
+                Assert.Equal(new[] { Data.msg[10, 0], Data.msg[13, 0] }, messages.Where((m, i) => i % 3 == 2));
+                Assert.Equal("1", last.Text);
             }
         }
 
