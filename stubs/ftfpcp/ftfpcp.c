@@ -4,9 +4,13 @@
  * with a <dllmap> in PrintController.exe.config.
  * The printer is reached by TCP at <host>:<port>; the port is taken from the environment
  * variable FTFPCP_PORT (default 9100). BOOL results are C ints (1 = TRUE).
+ * The search (FtOpenSearch/FtSendSearch/FtCloseSearch, imported by 003's frmLan) finds the printers
+ * that answer on that port at this machine's own IPv4 addresses.
  */
 #include <errno.h>
 #include <fcntl.h>
+#include <ifaddrs.h>
+#include <linux/if_packet.h>
 #include <netdb.h>
 #include <poll.h>
 #include <stdio.h>
@@ -161,5 +165,46 @@ int FtSendICMP(const char *hostName)
     if (fd < 0)
         return 0;
     close(fd);
+    return 1;
+}
+
+/* Search results as 003 marshals them (FTFPCPINFO, CharSet.Unicode, ByValTStr 16): three 32-byte
+   fields, which the tool decodes back from UTF-16 to ASCII, so they hold ASCII text. */
+typedef struct { char ip[32], mac[32], name[32]; } ft_info;
+
+void *FtOpenSearch(void) { return calloc(1, sizeof(int)); }
+
+int FtCloseSearch(void *hSearch) { free(hSearch); return hSearch != NULL; }
+
+/* Tries each IPv4 address of this machine's interfaces, cbRetry + 1 times within cbTimeout seconds
+   in all; every address where the printer port answers is one result, with its interface's MAC. */
+int FtSendSearch(void *hSearch, ft_info *info, unsigned cbBuf, unsigned cbTimeout, unsigned cbRetry, unsigned *searched)
+{
+    struct ifaddrs *list, *a, *b;
+    *searched = 0;
+    if (hSearch == NULL || getifaddrs(&list) != 0)
+        return 0;
+    for (a = list; a != NULL && *searched < cbBuf; a = a->ifa_next) {
+        if (a->ifa_addr == NULL || a->ifa_addr->sa_family != AF_INET)
+            continue;
+        ft_info *r = &info[*searched];
+        memset(r, 0, sizeof *r);
+        getnameinfo(a->ifa_addr, sizeof(struct sockaddr_in), r->ip, sizeof r->ip, NULL, 0, NI_NUMERICHOST);
+        int fd = -1;
+        for (unsigned t = 0; t <= cbRetry && fd < 0; t++)
+            fd = ft_connect(r->ip, cbTimeout * 1000 / (cbRetry + 1));
+        if (fd < 0)
+            continue;
+        close(fd);
+        for (b = list; b != NULL; b = b->ifa_next) {
+            if (b->ifa_addr != NULL && b->ifa_addr->sa_family == AF_PACKET && strcmp(a->ifa_name, b->ifa_name) == 0) {
+                unsigned char *m = ((struct sockaddr_ll *)b->ifa_addr)->sll_addr;
+                snprintf(r->mac, sizeof r->mac, "%02X:%02X:%02X:%02X:%02X:%02X", m[0], m[1], m[2], m[3], m[4], m[5]);
+            }
+        }
+        gethostname(r->name, sizeof r->name - 1);
+        (*searched)++;
+    }
+    freeifaddrs(list);
     return 1;
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
@@ -50,7 +52,36 @@ namespace Tests.SetupTool
         static T Get<T>(object form, string field) =>
             (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(form);
 
-        static void Click(Form form, string button) => form.BeginInvoke((Action)(() => Get<Button>(form, button).PerformClick()));
+        static bool Click(Form form, string button, Action before = null)
+        {
+            before?.Invoke();
+            form.BeginInvoke((Action)(() => Get<Button>(form, button).PerformClick()));
+            return true;
+        }
+
+        /// <summary>Starts the printer stand-in on a free port of 127.0.0.1, which FTFPCP_PORT gives the LAN library.</summary>
+        static Process Printer()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Environment.SetEnvironmentVariable("FTFPCP_PORT", port.ToString());
+            Process printer = Process.Start(new ProcessStartInfo(Path.Combine(ExeDir, "PrinterStandIn"), "printed.txt") { UseShellExecute = false });
+            for (int i = 0; i < 50; i++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    break;
+                }
+                catch (SocketException)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+            return printer;
+        }
 
         /// <summary>Starts the tool and shows its main form.</summary>
         static frmMain Start(string configuration = null)
@@ -222,6 +253,27 @@ namespace Tests.SetupTool
                 Drive(main, "btnAdd", Add("FP-2000", "LAN"), Settings(f => Lan(f, "127.0.0.1", true)), Answer(DialogResult.Yes), Answer(DialogResult.OK));
                 Assert.Equal(new[] { Data.msg[6, 0], Data.msg[7, 0] }, messages);
                 Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "", "PosPrinter", "CashDrawer" } }, Rows(main));
+            }
+        }
+
+        [Fact]
+        public void Search_FillsTheAddressOfThePrinterAnsweringOnThisMachine()
+        {
+            Process printer = Printer();
+            try
+            {
+                frmMain main = Start();
+                TextBox[] address = null;
+                Drive(main, "btnAdd", Add("FP-2000", "LAN"),
+                    f => f is frmSettingPrinter settings && Click(settings, "btnSearch", () => address = Enumerable.Range(1, 4).Select(i => Get<TextBox>(settings, "txtIPaddress" + i)).ToArray()),
+                    f => f is frmLan lan && Get<ListView>(lan, "lstSearch").Items.Count > 0 && Click(lan, "btnOK"),
+                    Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
+                Assert.Equal("127.0.0.1", string.Join(".", address.Select(t => t.Text)));
+                main.Dispose();
+            }
+            finally
+            {
+                printer.Kill();
             }
         }
 
