@@ -42,9 +42,15 @@ namespace Tests.SetupTool
                 typeof(UIData).GetField("_" + group.Name.LocalName.ToLower(), BindingFlags.Instance | BindingFlags.NonPublic)
                     .SetValue(Program.ui, group.Elements().Select(e => e.Value).ToArray());
             }
-            Program.Start(ExeDir);
+            // An install folder as the installer lays it out: the tool in SetupTool, the controller beside it.
+            Directory.CreateDirectory(Path.Combine(dir, "app/SetupTool"));
+            File.Copy(Path.Combine(ExeDir, XmlAccess.IutputInitXmlFileName), Path.Combine(dir, "app/SetupTool", XmlAccess.IutputInitXmlFileName));
+            Process.Start("ln", "-s \"" + ExeDir + "/PrintController\" \"" + dir + "/app/PrintController\"").WaitForExit();
+            ToolDir = Path.Combine(dir, "app/SetupTool");
+            Program.Start(ToolDir);
         }
 
+        readonly string ToolDir;
         static readonly string ExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
 
         public void Dispose() => Directory.SetCurrentDirectory(previous);
@@ -84,13 +90,13 @@ namespace Tests.SetupTool
         }
 
         /// <summary>Starts the tool and shows its main form.</summary>
-        static frmMain Start(string configuration = null)
+        frmMain Start(string configuration = null)
         {
             if (configuration != null)
             {
                 File.WriteAllText(Config, configuration);
             }
-            Program.Start(ExeDir);
+            Program.Start(ToolDir);
             var main = new frmMain();
             main.Show();
             return main;
@@ -248,11 +254,27 @@ namespace Tests.SetupTool
         [Fact]
         public void AddLan_WithDrawer_WritesConfigurationAndRunsBothDevices()
         {
-            using (frmMain main = Start())
+            Process printer = Printer();
+            try
             {
+                frmMain main = Start();
                 Drive(main, "btnAdd", Add("FP-2000", "LAN"), Settings(f => Lan(f, "127.0.0.1", true)), Answer(DialogResult.Yes), Answer(DialogResult.OK));
                 Assert.Equal(new[] { Data.msg[6, 0], Data.msg[7, 0] }, messages);
-                Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "", "PosPrinter", "CashDrawer" } }, Rows(main));
+                // The serial number is the one the printer SO read from the printer and wrote back.
+                Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "0000000001", "PosPrinter", "CashDrawer" } }, Rows(main));
+                main.Dispose();
+            }
+            finally
+            {
+                printer.Kill();
+            }
+            string saved = File.ReadAllText(Config);
+            Assert.Contains("<LogicalName Name=\"PosPrinter\" />", saved);
+            Assert.Contains("<LogicalName Name=\"CashDrawer\" />", saved);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Data.regkey_dir))
+            {
+                Assert.Equal(Data.ins_dir, key.GetValue("FPPosPrinter"));
+                Assert.Equal(Data.ins_dir, key.GetValue("FPCashDrawer"));
             }
         }
 
