@@ -12,6 +12,8 @@
  *   1D 65 "READFIX" (firmware version)          -> 37 60 "Firmware Version(" <version> ")" 00
  *                                                  (version: PRINTER_FIRMWARE, 6 digits)
  *   1D 28 4C 02 00 30 03 (free graphics memory)  -> 37 31 <bytes free, decimal> 00
+ *   1D 28 45 pL pH fn .. (user settings)         -> taken; fn 2 (end of the setting mode) restarts the
+ *                                                  printer: power-on notice 3B 31 00 and the status
  *   "FWUPDATE" v1..v6 n1..n8 <n bytes> (a firmware image of this stand-in: 6-digit version, body
  *   length in 8 decimal digits)  -> the printer restarts: it drops its connections, answers no
  *   connection for 4 s and then reports the new version
@@ -60,6 +62,7 @@ static const int GRAPHICS[] = { 0x1D, 0x38, 0x4C, ANY, ANY, ANY, ANY };
 static const int GRAPHICSFN[] = { 0x1D, 0x28, 0x4C, ANY, ANY };
 static const int CODE2D[] = { 0x1D, 0x28, 0x6B, ANY, ANY };
 static const int BARCODE[] = { 0x1D, 0x6B, ANY, ANY };
+static const int SETTING[] = { 0x1D, 0x28, 0x45, ANY, ANY };
 
 #define NVSIZE 262144
 static image stored[64];
@@ -148,6 +151,16 @@ static void handle(client *c)
         } else if (r == 0 && (r = MATCH(c, CLEAR)) == 1) {
             reply(c, "\x37\x25\x00", 3);
             pos += 10;
+        } else if (r == 0 && (r = MATCH(c, SETTING)) == 1) {
+            int n = b[3] | b[4] << 8;
+            if (c->len - pos < 5 + n) { r = -1; break; }
+            for (int i = 0; n >= 1 && b[5] == 2 && i < MAXCL; i++)
+                if (cl[i].fd > 0) {
+                    reply(&cl[i], "\x3B\x31\x00", 3);
+                    if (cl[i].asb)
+                        status(&cl[i]);
+                }
+            pos += 5 + n;
         } else if (r == 0 && (r = MATCH(c, READVARI)) == 1) {
             const char *serial = getenv("PRINTER_SERIAL");
             char msg[64];
