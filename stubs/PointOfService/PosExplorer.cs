@@ -231,7 +231,9 @@ namespace Microsoft.PointOfService
                         prop.SetAttribute("Value", value);
                     }
                 }
-                using (var writer = new StreamWriter(ConfigurationFile, false, new UTF8Encoding(false)))
+                // No declaration is added to a file that has none (as Mono's XmlDocument.Save would).
+                var settings = new XmlWriterSettings { Encoding = new UTF8Encoding(false), OmitXmlDeclaration = !(doc.FirstChild is XmlDeclaration) };
+                using (var writer = XmlWriter.Create(ConfigurationFile, settings))
                 {
                     doc.Save(writer);
                 }
