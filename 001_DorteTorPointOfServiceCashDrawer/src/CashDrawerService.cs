@@ -696,6 +696,8 @@ namespace DorteTor.PointOfService.CashDrawerSO
                             System.Threading.Thread.Sleep(3000);
 
                             AsyncOutputMonitor.Instance(DevicePath).StartResponseReceiver(DevicePath);
+                            // The shared ControllerRegister registers a printer SO; this SO is the drawer.
+                            ControllerRegister.Instance.GetMySoInformation(DevicePath).DeviceIF.SoType = SoType.DRAWER_SO;
                             if (inf.fUSB == true)
                             {
                                 // For USB the controller registry takes the combined port string
@@ -1584,7 +1586,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
                     // Port and serial number are updated only when the check returns 0 with a
                     // non-empty port. USB takes the new port; every interface takes the new serial
                     // number.
-                    if (prnExch.ExchPrnCheck(DeviceName, DevicePath) == 0 && prnExch.Port != null && prnExch.Port != "")
+                    if (prnExch.ExchPrnCheck(m_rjCol.m_DeviceName, DevicePath) == 0 && prnExch.Port != null && prnExch.Port != "")
                     {
                         if (inf.fUSB == true)
                         {

@@ -391,6 +391,12 @@ namespace DorteTor.PointOfService.CashDrawerSO
         //--------変数宣言------
         public static readonly int G_PrintERSTATUSSIZE = 4;
 
+        // The drawer has no firmware update (UpdateFirmware fails with Illegal), so a firmware token does nothing.
+        private int DoUpdateFirmware(byte[] pFNamewk)
+        {
+            return 0;
+        }
+
         internal void RecvDataInisitlaize()
         {
         }

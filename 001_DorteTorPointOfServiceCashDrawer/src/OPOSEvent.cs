@@ -3,6 +3,13 @@ using System.Threading;
 
 namespace DorteTor.PointOfService.CashDrawerSO
 {
+    // Event kinds carried in OPOSEvent.EventType; the values follow the printer SO's EventType.
+    enum EventType
+    {
+        DirectIOEvent = 2,
+        StatusUpdateEvent = 5,
+    }
+
     // イベント
     class OPOSEvent
     {

@@ -457,6 +457,21 @@ namespace DorteTor.PointOfService.CashDrawerSO
 			pResultCode = ErrorCode.Failure;
 			pResultCodeExtended = 0L;
 		}
+		// Power transitions as the printer SO tracks them; the drawer raises no power event
+		// (CapPowerReporting is None), so only the state changes.
+		public void PowerStatusRecieveAction(bool fOnLine)
+		{
+			if (!fOnLine && this.m_PowerState == PowerState.Online)
+			{
+				this.LogManager.logger.Error(" オフラインを検知しました。");
+				this.m_PowerState = PowerState.OffOffline;
+			}
+			else if (fOnLine && this.m_PowerState == PowerState.OffOffline)
+			{
+				this.LogManager.logger.Error(" オンラインを検知しました。");
+				this.m_PowerState = PowerState.Online;
+			}
+		}
 		/// <summary>
 		/// Clears all latched status and firmware fields; it does not touch the claim or the power
 		/// state.

@@ -216,6 +216,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
         // 説明
         public String Description { get; set; }
 
+        // Drawer SO settings: drawer sensor available ("T"), device and service object texts
+        public String CapStatus { get; set; }
+        public String DeviceName { get; set; }
+        public String ServiceObjectDescription { get; set; }
+        public String DeviceDescription { get; set; }
+
         // [Property Set, Power Get]  メソッド発行タイムアウト
         public String SendTimeout { get; set; }
 
