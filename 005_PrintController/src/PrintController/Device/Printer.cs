@@ -25,8 +25,8 @@ namespace PrintController.Device
         public RJCollection rJCollection;
 
         /// <summary>
-        /// These shared response objects are reused on every call; CheckDSR, CheckCTS and
-        /// GetResponse overwrite their fields and return the same instance each time.
+        /// These shared response objects are reused on every call; GetResponse overwrites its
+        /// fields and returns the same instance each time (CheckDSR and CheckCTS use their own).
         /// </summary>
         private static Response WRITE_RESPONSE = new Response() { Api = Response.ResponseApi.API_WRITE, IF = null, ApiResponse = false, DeviceException = null, ReceiveTelegram = null };
         private static Response DSR_RESPONSE = new Response() { Api = Response.ResponseApi.API_IS_ONLINE, IF = null, ApiResponse = false, DeviceException = null, ReceiveTelegram = null };
@@ -490,6 +490,8 @@ namespace PrintController.Device
 
         internal Response CheckDSR(SoInformation soInformation)
         {
+            // A response of its own per check: a queued reply must keep its IF while the main loop checks again.
+            Response DSR_RESPONSE = new Response() { Api = Response.ResponseApi.API_IS_ONLINE };
             try
             {
                 bool dsr;
@@ -513,8 +515,6 @@ namespace PrintController.Device
                     LogManager.logger.Info("DSRチェック失敗");
                 }
 
-                // DSR_RESPONSE is a single static object, so every caller receives the same
-                // instance with these fields overwritten by the latest check.
                 DSR_RESPONSE.ApiResponse = dsr;
                 DSR_RESPONSE.IF = soInformation;
 
@@ -540,6 +540,7 @@ namespace PrintController.Device
 
         internal Response CheckCTS(SoInformation soInformation)
         {
+            Response CTS_RESPONSE = new Response() { Api = Response.ResponseApi.API_IS_POWER };
             try
             {
                 bool cts;
