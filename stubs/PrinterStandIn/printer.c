@@ -4,7 +4,7 @@
  * service objects and the controller expect:
  *   1D 28 48 06 00 30 30 d1..d4 (job trailer)  -> 37 22 d1..d4 00 (process-ID echo)
  *   1D 61 n (automatic status back on/off)      -> 4-byte status 14|10 00 00 0F, again on every change
- *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00
+ *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00, then as restarted 3B 33 00 and the status
  *   10 04 n (real-time status)                  -> one status byte
  *   10 14 08 ... (clear buffers)                -> 37 25 00
  *   1D 65 "READVARI" (serial number)            -> 37 61 <serial> 0D 00 (serial: PRINTER_SERIAL)
@@ -76,7 +76,10 @@ static void handle(client *c)
                 status(c);
             pos += 3;
         } else if (r == 0 && (r = MATCH(c, RESET3)) == 1) {
-            reply(c, "\x3B\x33\x00", 3);
+            /* reset accepted; the printer restarts: power-on notice and automatic status */
+            reply(c, "\x3B\x33\x00\x3B\x33\x00", 6);
+            if (c->asb)
+                status(c);
             pos += 12;
         } else if (r == 0 && (r = MATCH(c, DLEEOT)) == 1) {
             unsigned char s = (b[2] == 1 && drawer_closed) ? 0x16 : 0x12;
