@@ -30,6 +30,7 @@ namespace Tests.CashDrawer
             free.Stop();
             // The SO starts the controller, which inherits the port of the printer stand-in.
             Environment.SetEnvironmentVariable("FTFPCP_PORT", port.ToString());
+            Tests.PrinterSO.EnabledPrinter.WaitForControllers();
         }
 
         /// <summary>Writes Configuration.xml with the drawer (and the printer) on path, enters its folder, starts the printer.</summary>
@@ -98,8 +99,7 @@ namespace Tests.CashDrawer
         {
             if (drawer != null && drawer.State != ControlState.Closed) drawer.Close();
             if (printer != null && !printer.HasExited) printer.Kill();
-            // The controller ends by itself a few seconds after its last SO unregisters.
-            foreach (Process p in Process.GetProcessesByName("PrintController")) p.WaitForExit(15000);
+            Tests.PrinterSO.EnabledPrinter.WaitForControllers();
         }
 
         [Fact]
