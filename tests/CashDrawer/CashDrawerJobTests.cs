@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using Microsoft.PointOfService;
 using Xunit;
 
@@ -34,7 +35,7 @@ namespace Tests.CashDrawer
         }
 
         /// <summary>Writes Configuration.xml with the drawer (and the printer) on path, enters its folder, starts the printer.</summary>
-        internal Microsoft.PointOfService.CashDrawer Create(string path, string capStatus = "T", string invert = "0", string controller = null, string serial = "0000000001")
+        private void Configure(string path, string capStatus = "T", string invert = "0", string controller = null, string serial = "0000000001")
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             string config = Path.Combine(dir, "C:/ProgramData/Microsoft/Point Of Service/Configuration");
@@ -56,6 +57,11 @@ namespace Tests.CashDrawer
             Directory.SetCurrentDirectory(dir);
             printer = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterStandIn"), "out.txt") { UseShellExecute = false, WorkingDirectory = dir });
             Thread.Sleep(200);
+        }
+
+        internal Microsoft.PointOfService.CashDrawer Create(string path, string capStatus = "T", string invert = "0", string controller = null, string serial = "0000000001")
+        {
+            Configure(path, capStatus, invert, controller, serial);
             var explorer = new PosExplorer(null);
             drawer = (Microsoft.PointOfService.CashDrawer)explorer.CreateInstance(explorer.GetDevice(DeviceType.CashDrawer, "CashDrawer1"));
             drawer.StatusUpdateEvent += (s, e) => status.Add(e.Status);
@@ -78,6 +84,16 @@ namespace Tests.CashDrawer
                 client.GetStream().Write(new byte[] { 0x1B, 0x70, 0, 25, 250 }, 0, 5);
                 Thread.Sleep(200);
             }
+        }
+
+        private static bool WaitText(Control text, string wanted)
+        {
+            for (int i = 0; i < 200 && !text.Text.Contains(wanted); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            return text.Text.Contains(wanted);
         }
 
         private bool WaitStatus(int wanted)
@@ -203,6 +219,27 @@ namespace Tests.CashDrawer
             Assert.Equal(ErrorCode.Failure, Assert.Throws<PosControlException>(() => drawer.DeviceEnabled = true).ErrorCode);
             Assert.False(drawer.DeviceEnabled);
             drawer.Close();
+        }
+    
+        [Fact]
+        public void SampleApplicationDrawerButtons()
+        {
+            Configure("localhost");
+            using (var form = new global::SampleApplication.Form1())
+            {
+                form.Show();
+                Control text = form.Controls.Find("textBox1", true)[0];
+                ((Button)form.Controls.Find("button_DDeviceOpen", true)[0]).PerformClick();
+                Assert.True(text.Text.Contains("CD : DeviceEnabled(true) = Success"), text.Text);
+                // The status events come through the form (SynchronizingObject).
+                ((Button)form.Controls.Find("button_OpenDrawer", true)[0]).PerformClick();
+                Assert.True(WaitText(text, "CD : StatusUpdateEvent = Draweropen(1)"), text.Text);
+                Assert.Contains("CD : Open Drawer = Success", text.Text);
+                CloseDrawerByHand();
+                Assert.True(WaitText(text, "CD : StatusUpdateEvent = Drawerclosed(0)"), text.Text);
+                ((Button)form.Controls.Find("button_DDeviceClose", true)[0]).PerformClick();
+                Assert.True(text.Text.Contains("CD : Close = Success"), text.Text);
+            }
         }
     }
 }
