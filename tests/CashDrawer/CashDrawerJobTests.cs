@@ -59,7 +59,7 @@ namespace Tests.CashDrawer
             Thread.Sleep(200);
         }
 
-        internal Microsoft.PointOfService.CashDrawer Create(string path, string capStatus = "T", string invert = "0", string controller = null, string serial = "0000000001")
+        private Microsoft.PointOfService.CashDrawer Create(string path, string capStatus = "T", string invert = "0", string controller = null, string serial = "0000000001")
         {
             Configure(path, capStatus, invert, controller, serial);
             var explorer = new PosExplorer(null);
@@ -68,7 +68,7 @@ namespace Tests.CashDrawer
             return drawer;
         }
 
-        internal static Microsoft.PointOfService.CashDrawer Enable(Microsoft.PointOfService.CashDrawer drawer)
+        private static Microsoft.PointOfService.CashDrawer Enable(Microsoft.PointOfService.CashDrawer drawer)
         {
             drawer.Open();
             drawer.Claim(1000);
@@ -220,7 +220,7 @@ namespace Tests.CashDrawer
             Assert.False(drawer.DeviceEnabled);
             drawer.Close();
         }
-    
+
         [Fact]
         public void SampleApplicationDrawerButtons()
         {
