@@ -4,7 +4,7 @@
  * service objects and the controller expect:
  *   1D 28 48 06 00 30 30 d1..d4 (job trailer)  -> 37 22 d1..d4 00 (process-ID echo)
  *   1D 61 n (automatic status back on/off)      -> 4-byte status 14|10 00 00 0F, again on every change
- *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00, then as restarted 3B 33 00 and the automatic status
+ *   00 00 00 1B 3D 02 "RESET3" 1B 3D 03         -> 3B 33 00; restarted 0.5 s later: 3B 33 00 and the status
  *   10 04 n (real-time status)                  -> one status byte
  *   10 14 08 ... (clear buffers)                -> 37 25 00
  *   1D 65 "READVARI" (serial number)            -> 37 61 <serial> 0D 00 (serial: PRINTER_SERIAL)
@@ -34,13 +34,14 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
+#include <time.h>
 #include <unistd.h>
 
 #define MAXCL 16
 #define ANY -1
 
 typedef struct { int key, wbytes, h; unsigned char *bits; } image;
-typedef struct { int fd, asb, len, codelen; image pending; unsigned char buf[1 << 20], code[8192]; } client;
+typedef struct { int fd, asb, len, codelen; long notice; image pending; unsigned char buf[1 << 20], code[8192]; } client;
 
 static client cl[MAXCL];
 static int drawer_closed = 1, cover_open, paper_end;
@@ -121,6 +122,13 @@ static void status_all(void)
 
 static void on_operator(int sig) { operator_signal = sig; }
 
+static long now_ms(void)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_MONOTONIC, &t);
+    return t.tv_sec * 1000L + t.tv_nsec / 1000000;
+}
+
 /* Handles the whole commands in c->buf; keeps a cut-off one for the next data. */
 static void handle(client *c)
 {
@@ -137,10 +145,9 @@ static void handle(client *c)
                 status(c);
             pos += 3;
         } else if (r == 0 && (r = MATCH(c, RESET3)) == 1) {
-            /* reset accepted; the printer restarts: power-on notice and automatic status */
-            reply(c, "\x3B\x33\x00\x3B\x33\x00", 6);
-            if (c->asb)
-                status(c);
+            /* reset accepted; the printer restarts and then sends its power-on notice (main loop) */
+            reply(c, "\x3B\x33\x00", 3);
+            c->notice = now_ms() + 500;
             pos += 12;
         } else if (r == 0 && (r = MATCH(c, DLEEOT)) == 1) {
             unsigned char s = (b[2] == 1 && drawer_closed) ? 0x16 : 0x12;
@@ -292,6 +299,13 @@ int main(int argc, char **argv)
             operator_signal = 0;
             status_all();
         }
+        for (int i = 0; i < MAXCL; i++)
+            if (cl[i].fd > 0 && cl[i].notice && now_ms() >= cl[i].notice) {
+                cl[i].notice = 0;
+                reply(&cl[i], "\x3B\x33\x00", 3);
+                if (cl[i].asb)
+                    status(&cl[i]);
+            }
         /* a signal interrupts the wait or is seen within 100 ms */
         if (poll(p, MAXCL + 1, 100) <= 0)
             continue;
