@@ -13,7 +13,7 @@
  *                                                  (version: PRINTER_FIRMWARE, 6 digits)
  *   1D 28 4C 02 00 30 03 (free graphics memory)  -> 37 31 <bytes free, decimal> 00
  *   1D 28 45 pL pH fn .. (user settings)         -> taken; fn 2 (end of the setting mode) restarts the
- *                                                  printer: power-on notice 3B 31 00 and the status
+ *                                                  printer as RESET3 does (power-on notice and status)
  *   "FWUPDATE" v1..v6 n1..n8 <n bytes> (a firmware image of this stand-in: 6-digit version, body
  *   length in 8 decimal digits)  -> the printer restarts: it drops its connections, answers no
  *   connection for 4 s and then reports the new version
@@ -163,11 +163,8 @@ static void handle(client *c)
             int n = b[3] | b[4] << 8;
             if (c->len - pos < 5 + n) { r = -1; break; }
             for (int i = 0; n >= 1 && b[5] == 2 && i < MAXCL; i++)
-                if (cl[i].fd > 0) {
-                    reply(&cl[i], "\x3B\x31\x00", 3);
-                    if (cl[i].asb)
-                        status(&cl[i]);
-                }
+                if (cl[i].fd > 0)
+                    cl[i].notice = now_ms() + 500;
             pos += 5 + n;
         } else if (r == 0 && (r = MATCH(c, READVARI)) == 1) {
             const char *serial = getenv("PRINTER_SERIAL");

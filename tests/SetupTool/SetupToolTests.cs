@@ -30,6 +30,8 @@ namespace Tests.SetupTool
             {
                 Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "setuptool-registry"));
             }
+            // The tool writes a ControlAssemblies value only where none is, so each test starts without any.
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\POSfor.NET\ControlAssemblies", false);
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\POSfor.NET\ControlAssemblies").Close();
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(dir, "C:/ProgramData/Microsoft/Point Of Service/Configuration"));
@@ -251,7 +253,7 @@ namespace Tests.SetupTool
             }
         }
 
-        [Fact(Skip = "needs the cash drawer SO in main, and the first enable of a new LAN printer (its serial differs, so the SO resets and sets it up) and a drawer enabled after the printer to work with the printer stand-in")]
+        [Fact]
         public void AddLan_WithDrawer_WritesConfigurationAndRunsBothDevices()
         {
             Process printer = Printer();
