@@ -265,6 +265,13 @@ namespace Tests.SetupTool
                 // The serial number is the one the printer SO read from the printer and wrote back.
                 Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "0000000001", "PosPrinter", "CashDrawer" } }, Rows(main));
                 main.Dispose();
+                // The sample application, started in the same working directory, lists what the tool registered.
+                using (var sample = new global::SampleApplication.Form1())
+                {
+                    sample.Show();
+                    Assert.Equal(new object[] { "PosPrinter" }, ((ComboBox)sample.Controls.Find("comboBox_Pr", true)[0]).Items.Cast<object>());
+                    Assert.Equal(new object[] { "CashDrawer" }, ((ComboBox)sample.Controls.Find("comboBox_Dr", true)[0]).Items.Cast<object>());
+                }
             }
             finally
             {
@@ -310,6 +317,40 @@ namespace Tests.SetupTool
                 Drive(main, "btnAdd", Add("FP-2000", "USB"), Answer(DialogResult.OK), Add("FP-2000", "COM"), Answer(DialogResult.OK), Cancel<frmAdd>());
                 Assert.Equal(new[] { "2 USB " + Data.msg[5, 0], "2 COM " + Data.msg[5, 0] }, messages);
             }
+        }
+
+        [Fact]
+        public void AddUsb_WithoutAPrinterOnTheBus_FailsTheSetupAndRestoresThePreviousConfiguration()
+        {
+            using (frmMain main = Start())
+            {
+                Drive(main, "btnAdd", Add("FP-2000", "USB"), Settings(f => Get<CheckBox>(f, "chkPosPrinter").Checked = true),
+                    Answer(DialogResult.Yes), Answer(DialogResult.OK), Answer(DialogResult.OK), Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
+                Assert.Equal(Data.msg[16, 0], messages.Last());
+                Assert.Empty(Rows(main));
+            }
+            Assert.False(File.Exists(Config));
+        }
+
+        [Fact]
+        public void Change_RenamedPrinter_IsSavedAndRunsTheDeviceAgain()
+        {
+            Process printer = Printer();
+            try
+            {
+                using (frmMain main = Start(Configuration(Device(4, "127.0.0.1", "P1"), "")))
+                {
+                    main.lstPrinter.Items[0].Selected = true;
+                    Drive(main, "btnChange", Settings(f => Get<TextBox>(f, "txtPLogicalName").Text = "P9"), Answer(DialogResult.Yes), Answer(DialogResult.OK));
+                    // The serial number, empty before, is the one the printer SO read from the printer on this run.
+                    Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "0000000001", "P9", "" } }, Rows(main));
+                }
+            }
+            finally
+            {
+                printer.Kill();
+            }
+            Assert.Contains("<LogicalName Name=\"P9\" />", File.ReadAllText(Config));
         }
 
         [Fact]
