@@ -67,8 +67,8 @@ namespace Tests.SetupTool
             return true;
         }
 
-        /// <summary>Starts the printer stand-in on a free port of 127.0.0.1, which FTFPCP_PORT gives the LAN library.</summary>
-        static Process Printer()
+        /// <summary>Runs with the printer stand-in started on a free port of 127.0.0.1, which FTFPCP_PORT gives the LAN library.</summary>
+        static void WithPrinter(Action run)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -88,7 +88,14 @@ namespace Tests.SetupTool
                     System.Threading.Thread.Sleep(100);
                 }
             }
-            return printer;
+            try
+            {
+                run();
+            }
+            finally
+            {
+                printer.Kill();
+            }
         }
 
         /// <summary>Starts the tool and shows its main form.</summary>
@@ -256,8 +263,7 @@ namespace Tests.SetupTool
         [Fact]
         public void AddLan_WithDrawer_WritesConfigurationAndRunsBothDevices()
         {
-            Process printer = Printer();
-            try
+            WithPrinter(() =>
             {
                 frmMain main = Start();
                 Drive(main, "btnAdd", Add("FP-2000", "LAN"), Settings(f => Lan(f, "127.0.0.1", true)), Answer(DialogResult.Yes), Answer(DialogResult.OK));
@@ -272,11 +278,7 @@ namespace Tests.SetupTool
                     Assert.Equal(new object[] { "PosPrinter" }, ((ComboBox)sample.Controls.Find("comboBox_Pr", true)[0]).Items.Cast<object>());
                     Assert.Equal(new object[] { "CashDrawer" }, ((ComboBox)sample.Controls.Find("comboBox_Dr", true)[0]).Items.Cast<object>());
                 }
-            }
-            finally
-            {
-                printer.Kill();
-            }
+            });
             string saved = File.ReadAllText(Config);
             Assert.Contains("<LogicalName Name=\"PosPrinter\" />", saved);
             Assert.Contains("<LogicalName Name=\"CashDrawer\" />", saved);
@@ -290,8 +292,7 @@ namespace Tests.SetupTool
         [Fact]
         public void Search_FillsTheAddressOfThePrinterAnsweringOnThisMachine()
         {
-            Process printer = Printer();
-            try
+            WithPrinter(() =>
             {
                 frmMain main = Start();
                 TextBox[] address = null;
@@ -301,11 +302,7 @@ namespace Tests.SetupTool
                     Cancel<frmSettingPrinter>(), Cancel<frmAdd>());
                 Assert.Equal("127.0.0.1", string.Join(".", address.Select(t => t.Text)));
                 main.Dispose();
-            }
-            finally
-            {
-                printer.Kill();
-            }
+            });
         }
 
         [Fact]
@@ -335,8 +332,7 @@ namespace Tests.SetupTool
         [Fact]
         public void Change_RenamedPrinter_IsSavedAndRunsTheDeviceAgain()
         {
-            Process printer = Printer();
-            try
+            WithPrinter(() =>
             {
                 using (frmMain main = Start(Configuration(Device(4, "127.0.0.1", "P1"), "")))
                 {
@@ -345,11 +341,7 @@ namespace Tests.SetupTool
                     // The serial number, empty before, is the one the printer SO read from the printer on this run.
                     Assert.Equal(new[] { new[] { "FP-2000", "127.0.0.1", "0000000001", "P9", "" } }, Rows(main));
                 }
-            }
-            finally
-            {
-                printer.Kill();
-            }
+            });
             Assert.Contains("<LogicalName Name=\"P9\" />", File.ReadAllText(Config));
         }
 
