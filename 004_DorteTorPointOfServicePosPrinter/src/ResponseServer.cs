@@ -21,19 +21,19 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return Get(responseEwh, DevicePath);
         }
 
-        /// <summary>Set when a response reports the drawer open.</summary>
+        /// <summary>Set while the responses report the drawer open, so an open drawer passes its wait at once.</summary>
         public static EventWaitHandle Instance_drawerstatus_response_ewh(string DevicePath)
         {
-            return Get(drawerStatusEwh, DevicePath);
+            return Get(drawerStatusEwh, DevicePath, EventResetMode.ManualReset);
         }
 
-        private static EventWaitHandle Get(Dictionary<string, EventWaitHandle> handles, string DevicePath)
+        private static EventWaitHandle Get(Dictionary<string, EventWaitHandle> handles, string DevicePath, EventResetMode mode = EventResetMode.AutoReset)
         {
             lock (handles)
             {
                 if (!handles.ContainsKey(DevicePath))
                 {
-                    handles.Add(DevicePath, new AutoResetEvent(false));
+                    handles.Add(DevicePath, new EventWaitHandle(false, mode));
                 }
                 return handles[DevicePath];
             }
@@ -42,9 +42,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public void Send(Response data, string DevicePath)
         {
             AsyncOutputMonitor.Instance(DevicePath).Receive(data);
-            if ((data.Api == Response.ResponseApi.Hardware || data.Api == Response.ResponseApi.API_DRAWER_OPEN_CHECK) && data.ApiResponse)
+            if (data.Api == Response.ResponseApi.Hardware || data.Api == Response.ResponseApi.API_DRAWER_OPEN_CHECK)
             {
-                Instance_drawerstatus_response_ewh(DevicePath).Set();
+                if (data.ApiResponse) Instance_drawerstatus_response_ewh(DevicePath).Set();
+                else Instance_drawerstatus_response_ewh(DevicePath).Reset();
             }
             Instance(DevicePath).Set();
         }

@@ -8,7 +8,7 @@
  *   10 04 n (real-time status)                  -> one status byte
  *   10 14 08 ... (clear buffers)                -> 37 25 00
  *   1D 65 "READVARI" (serial number)            -> 37 61 <serial> 0D 00 (serial: PRINTER_SERIAL)
- *   1B 70 m t1 t2 (drawer kick)                 -> the drawer changes state (status bit 0x04 = closed)
+ *   1B 70 m t1 t2 (drawer kick)                 -> the drawer opens; an open one stays open (status bit 0x04 = closed)
  *   1D 65 "READFIX" (firmware version)          -> 37 60 "Firmware Version(" <version> ")" 00
  *                                                  (version: PRINTER_FIRMWARE, 6 digits)
  *   1D 28 4C 02 00 30 03 (free graphics memory)  -> 37 31 <bytes free, decimal> 00
@@ -24,7 +24,8 @@
  * 1D 6B (barcode) as [barcode <type>: data], 1D 28 6B (2D code) as [<type>: data] when printed.
  * Automatic status is on from the connection (as the printer's settings keep it) until 1D 61 00.
  * Signals stand for the operator: SIGUSR1 opens or closes the cover (status bit 0x20), SIGUSR2 ends
- * or refills the paper (0x0F in the third byte); each change goes out as automatic status.
+ * or refills the paper (0x0F in the third byte), SIGHUP pushes the drawer shut; each change goes out
+ * as automatic status.
  * Everything else is what it prints: it is appended to the output file (argument 1, default
  * printer-output.txt), text as it is, LF as a new line, other control bytes as <XX>, NULs left out.
  * Usage: PrinterStandIn [output-file]
@@ -173,7 +174,7 @@ static void handle(client *c)
             reply(c, msg, n + 1);
             pos += 10;
         } else if (r == 0 && (r = MATCH(c, KICK)) == 1) {
-            drawer_closed = !drawer_closed;
+            drawer_closed = 0;
             status_all();
             pos += 5;
         } else if (r == 0 && (r = MATCH(c, READFIX)) == 1) {
@@ -291,6 +292,7 @@ int main(int argc, char **argv)
     signal(SIGPIPE, SIG_IGN);
     signal(SIGUSR1, on_operator);
     signal(SIGUSR2, on_operator);
+    signal(SIGHUP, on_operator);
     printf("PrinterStandIn listening on 127.0.0.1:%d\n", ntohs(addr.sin_port));
     fflush(stdout);
     for (;;) {
@@ -304,6 +306,8 @@ int main(int argc, char **argv)
         if (operator_signal) {
             if (operator_signal == SIGUSR1)
                 cover_open = !cover_open;
+            else if (operator_signal == SIGHUP)
+                drawer_closed = 1;
             else
                 paper_end = !paper_end;
             operator_signal = 0;

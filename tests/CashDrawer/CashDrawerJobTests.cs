@@ -76,14 +76,10 @@ namespace Tests.CashDrawer
             return drawer;
         }
 
-        /// <summary>The person at the till: pushes the drawer shut (the stand-in flips its drawer on a kick from anyone).</summary>
+        /// <summary>The person at the till: pushes the drawer shut (the stand-in's operator signal).</summary>
         private void CloseDrawerByHand()
         {
-            using (var client = new TcpClient("127.0.0.1", port))
-            {
-                client.GetStream().Write(new byte[] { 0x1B, 0x70, 0, 25, 250 }, 0, 5);
-                Thread.Sleep(200);
-            }
+            Process.Start("kill", "-HUP " + printer.Id).WaitForExit(5000);
         }
 
         private static bool WaitText(Control text, string wanted)
@@ -235,6 +231,9 @@ namespace Tests.CashDrawer
                 ((Button)form.Controls.Find("button_OpenDrawer", true)[0]).PerformClick();
                 Assert.True(WaitText(text, "CD : StatusUpdateEvent = Draweropen(1)"), text.Text);
                 Assert.Contains("CD : Open Drawer = Success", text.Text);
+                // A kick leaves an open drawer open: the second Open Drawer succeeds too.
+                ((Button)form.Controls.Find("button_OpenDrawer", true)[0]).PerformClick();
+                Assert.Equal(2, text.Text.Split(new[] { "CD : Open Drawer = Success" }, StringSplitOptions.None).Length - 1);
                 CloseDrawerByHand();
                 Assert.True(WaitText(text, "CD : StatusUpdateEvent = Drawerclosed(0)"), text.Text);
                 ((Button)form.Controls.Find("button_DDeviceClose", true)[0]).PerformClick();
