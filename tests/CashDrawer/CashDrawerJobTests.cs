@@ -18,7 +18,6 @@ namespace Tests.CashDrawer
     [Collection("WorkingDirectory")]
     public class CashDrawerJobTests : IDisposable
     {
-        private readonly int port;
         private Process printer;
         private Microsoft.PointOfService.CashDrawer drawer;
         private readonly BlockingCollection<int> status = new BlockingCollection<int>();
@@ -27,7 +26,7 @@ namespace Tests.CashDrawer
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            port = ((IPEndPoint)free.LocalEndpoint).Port;
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             // The SO starts the controller, which inherits the port of the printer stand-in.
             Environment.SetEnvironmentVariable("FTFPCP_PORT", port.ToString());
