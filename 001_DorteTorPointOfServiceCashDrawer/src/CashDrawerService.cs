@@ -324,6 +324,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
                 // again under m_FreezeEventsCS because FreezeEvents may have changed in between.
                 if (m_FreezeEvents == false)
                 {
+                    OPOSEvent one = null;
                     // The locks are taken in the order freeze, SO-freeze, queue. Any other code
                     // that takes more than one of them must use the same order or the threads can
                     // deadlock.
@@ -334,14 +335,15 @@ namespace DorteTor.PointOfService.CashDrawerSO
                             lock (m_EventQueueCS)
                             {
                                 var i = 0;
-                                // EventDataPresent returns a position that starts at 1;
-                                // DoFireEventToCO subtracts 1 before it indexes the queue.
+                                // EventDataPresent returns a position that starts at 1, so
+                                // the event is at i - 1.
                                 if (m_FreezeEvents == false && this.EventDataPresent(ref i) == true)
                                 {
-                                    // The event is fired while all three locks are held, so a
-                                    // handler that sets FreezeEvents or queues an event blocks
-                                    // until the handler returns.
-                                    this.DoFireEventToCO(i);
+                                    // The event is taken out of the queue while all three locks
+                                    // are held and fired after they are released, so a handler
+                                    // may set FreezeEvents or queue an event.
+                                    one = m_EventQueue[i - 1];
+                                    m_EventQueue.Remove(one);
                                 }
                                 else
                                 {
@@ -349,6 +351,10 @@ namespace DorteTor.PointOfService.CashDrawerSO
                                 }
                             }
                         }
+                    }
+                    if (one != null)
+                    {
+                        this.DoFireEventToCO(one);
                     }
                 }
                 else
@@ -404,16 +410,12 @@ namespace DorteTor.PointOfService.CashDrawerSO
         }
 
         // イベントを発火させる
-        private void DoFireEventToCO(int QueueIndex)
+        private void DoFireEventToCO(OPOSEvent one)
         {
             var methodName = "CCashDrawer::DoFireEventToCO";
             LogManager.ENTERIN(methodName);
-            // QueueIndex starts at 1, so index 2 takes element 1. The caller must hold
-            // m_EventQueueCS so the position is still valid.
-            var one = m_EventQueue[QueueIndex - 1];
-            // The event is removed before the callback runs, so a handler that throws cannot make
-            // the same event fire twice.
-            m_EventQueue.Remove(one);
+            // The event thread has removed the event from the queue before this call, so a
+            // handler that throws cannot make the same event fire twice.
             EventCallback(one.EventType, one);
             LogManager.EXIT(methodName);
         }
@@ -1171,8 +1173,8 @@ namespace DorteTor.PointOfService.CashDrawerSO
             var methodName = "CPOSPrinter::DoFreezeEvents";
             LogManager.ENTERIN(methodName);
             LogManager.ENTERIN(string.Format("  Param:   FreezeEvents is {0}", truth));
-            // This lock is also taken by the event thread before it fires, so setting FreezeEvents
-            // waits for any event that is being delivered.
+            // This lock is also taken by the event thread while it picks the next event, so
+            // setting FreezeEvents waits until that choice is made.
             lock (this.m_FreezeEventsCS)
             {
                 this.m_FreezeEvents = truth;
