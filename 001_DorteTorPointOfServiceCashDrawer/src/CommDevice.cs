@@ -298,12 +298,12 @@ namespace DorteTor.PointOfService.CashDrawerSO
             pSendData.OutputID = OutputID;
             pSendData.fMode = fMode;
 
-            // Priority 0 is queued ahead of normal traffic; only the normal path hands the taken
-            // entry to the output step.
+            // Priority 0 is queued ahead of normal traffic; both paths hand the taken entry to the
+            // output step.
             if (prior == 0)
             {
                 m_PriorSendQueue.AddHead(pSendData);
-                GetSendQueue();
+                DoDataOutputThread(GetSendQueue());
             }
             else
             {
@@ -540,8 +540,11 @@ namespace DorteTor.PointOfService.CashDrawerSO
                 }
             }
 
-            // pSendData must not be null here, although the check above allows it.
-            c_iResult = SendData(false, pSendData.pData, pSendData.lLen, int.Parse(pIni.SendTimeouts), pSendData.OutputID, pSendData.fMode);
+            // Nothing is sent when no entry with data was taken.
+            if (pSendData != null)
+            {
+                c_iResult = SendData(false, pSendData.pData, pSendData.lLen, int.Parse(pIni.SendTimeouts), pSendData.OutputID, pSendData.fMode);
+            }
             SetDataSended(true); // シリアルIFの場合でも送った事自体は真でOK
             return;
         }
