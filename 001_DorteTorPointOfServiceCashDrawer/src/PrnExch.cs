@@ -74,17 +74,23 @@ namespace DorteTor.PointOfService.CashDrawerSO
             }
             else
             {
-                if (GetSemaphoreExch(pch, (int.Parse(pIni.ResetTimeout) * 3)) == false)
+                try
                 {
-                    // DevEn must be released on this path too, or every later caller would find it
-                    // held.
-                    RelSemaphoreDevEn();
-                    return (long)ErrorCode.Timeout;
+                    if (GetSemaphoreExch(pch, (int.Parse(pIni.ResetTimeout) * 3)) == false)
+                    {
+                        // DevEn must be released on this path too, or every later caller would find it
+                        // held.
+                        RelSemaphoreDevEn();
+                        return (long)ErrorCode.Timeout;
+                    }
+                    ret = ExchangePrinterCheckAndDo(pIni);
                 }
-                ret = ExchangePrinterCheckAndDo(pIni);
-                // Release runs in the reverse order of acquisition, exchange before DevEn.
-                RelSemaphoreExch();
-                RelSemaphoreDevEn();
+                finally
+                {
+                    // Release runs in the reverse order of acquisition, exchange before DevEn.
+                    RelSemaphoreExch();
+                    RelSemaphoreDevEn();
+                }
             }
             return ret;
         }
@@ -251,8 +257,14 @@ namespace DorteTor.PointOfService.CashDrawerSO
                 {
                     if (response.ApiResponse == false)
                     {
+                        if ((Environment.TickCount - swTimer) > 1000)
+                        {
+                            // エラーリターン
+                            return (long)ErrorCode.Failure;
+                        }
                         // リトライ
                         AsyncOutputMonitor.Instance(DevicePath).MakeRequest(DevicePath, request, RequestObject.Request.Priority.Low);
+                        Thread.Sleep(10);
                         continue;
                     }
                     Reception = Reception.Concat(response.ReceiveTelegram.TelegramArray).ToArray();
