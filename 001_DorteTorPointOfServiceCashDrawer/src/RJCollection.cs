@@ -136,14 +136,17 @@ namespace DorteTor.PointOfService.CashDrawerSO
 			}
 		}
 		/// <summary>
-		/// The finalizer releases one slot; if the count is already at its maximum the release
-		/// throws, which is logged and swallowed.
+		/// The finalizer releases one slot while this instance holds the claim; if the count is
+		/// already at its maximum the release throws, which is logged and swallowed.
 		/// </summary>
 		~RJCollection()
 		{
 			try
 			{
-				this.m_ClaimSemaphore.Release();
+				if (this.m_Claimed)
+				{
+					this.m_ClaimSemaphore.Release();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -153,9 +156,10 @@ namespace DorteTor.PointOfService.CashDrawerSO
 		public void Connect(CashDrawerService ptr, string printerName)
 		{
 			this.m_ConnectList = ptr;
-			// Replaces the semaphore built by the constructor, always using the device name and
-			// ignoring any configured name.
-			this.m_ClaimSemaphore = new Semaphore(1, 1, ptr.m_SemaphoreDeviceName);
+			// Replaces the semaphore built by the constructor, using the configured name or, when
+			// it is empty, the device name.
+			string semaphoreName = ConfigHolder.Instance(this.DevicePath).Semaphore;
+			this.m_ClaimSemaphore = new Semaphore(1, 1, semaphoreName == "" ? ptr.m_SemaphoreDeviceName : semaphoreName);
 		}
 		/// <summary>
 		/// Timeout -1 waits without limit; any other value is passed to WaitOne as milliseconds, so
@@ -264,8 +268,8 @@ namespace DorteTor.PointOfService.CashDrawerSO
 							recEmptyChanged = true;
 						}
 					}
-					// The fatal flag is recomputed from the current bytes on every call instead of
-					// latching a change like the other flags.
+					// The fatal flag is recomputed from the current bytes on every call; clearing
+					// it counts as a change like the other flags.
 					bool fatalBit = (pData[1] & 32) == 32;
 					if (fatalBit)
 					{
@@ -278,7 +282,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 					}
 					else
 					{
-						fatalError = false;
+						fatalError = this.m_FetalError;
 						this.m_FetalError = false;
 					}
 					// A head temperature error is raised only while the cover bit in byte 0 is

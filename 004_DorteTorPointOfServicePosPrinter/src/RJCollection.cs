@@ -212,8 +212,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         }
 
         /// <summary>
-        /// The finalizer releases the claim semaphore whether or not it is held. If it is not held,
-        /// a SemaphoreFullException is thrown and logged.
+        /// The finalizer releases the claim semaphore only while this instance holds the claim.
         /// </summary>
         ~RJCollection()
         {
@@ -221,8 +220,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
             {
                 // The service object's finalizer may have disposed the semaphore first. .NET then
                 // throws ObjectDisposedException here; Mono aborts the process instead.
-                if (m_ClaimSemaphore.SafeWaitHandle.IsClosed) throw new ObjectDisposedException("m_ClaimSemaphore");
-                m_ClaimSemaphore.Release();
+                if (m_Claimed)
+                {
+                    if (m_ClaimSemaphore.SafeWaitHandle.IsClosed) throw new ObjectDisposedException("m_ClaimSemaphore");
+                    m_ClaimSemaphore.Release();
+                }
             }
             catch (Exception e)
             {
@@ -420,7 +422,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                     // The fatal flag follows byte 1 bit 0x20 on every frame; fFatalError starts
                     // false, so it is set whenever the bit is present, even if the error was
-                    // already latched.
+                    // already latched, and clearing a latched error counts as a change.
                     if ((pData[1] & 32) == 32)
                     {
                         if (!fFatalError)
@@ -431,7 +433,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                     else
                     {
-                        fFatalError = false;
+                        fFatalError = m_FetalError;
                         m_FetalError = false;
                     }
 
