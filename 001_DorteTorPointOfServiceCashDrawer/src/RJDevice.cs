@@ -1571,17 +1571,17 @@ namespace DorteTor.PointOfService.CashDrawerSO
                     lasttxt[j++] = pSrc[i];
                 }
             }
-            // The result is cut at the first zero byte. Any 0x00 in the data, including inside
-            // bit-image payload, ends the output there.
-            pDest = lasttxt.TakeWhile(n => n != '\0').ToArray();
+            // The result is trimmed to the bytes written, so any 0x00 in the data, including
+            // inside bit-image payload, is kept.
+            pDest = lasttxt.Take(j).ToArray();
 
         }
 
         /// <summary>
         /// Wraps Shift_JIS double-byte runs in 0x1C 0x26 ... 0x1C 0x2E so that the printer treats
         /// them as kanji. A run opens before the first lead byte and closes before the next single
-        /// byte, or at the end. The output buffer is fixed at 256 bytes, so the converted text,
-        /// including the added framing bytes, has to fit in 256.
+        /// byte, or at the end. The output buffer is sized from the input so that the converted
+        /// text, including the added framing bytes, always fits.
         /// </summary>
         private void ConvertKANJI(byte[] pSrc, ref byte[] pDest)
         {
@@ -1589,7 +1589,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 
             int i = 0;
             int j = 0;
-            byte[] lasttxt = new byte[256];
+            byte[] lasttxt = new byte[pSrc.Length * 5 + 4];
 
             bool bMBCS = false;
 
@@ -1609,9 +1609,8 @@ namespace DorteTor.PointOfService.CashDrawerSO
                 // Graphic Command Search
                 if (pSrc[i] == 0x1B)
                 {
-                    // This test allows i + 1 == SrcLength, and pSrc[i + 1] then reads past the
-                    // end. ConvertCRCode uses the strict form of this test.
-                    if (i + 1 <= SrcLength)
+                    // The strict test keeps pSrc[i + 1] inside the data, as in ConvertCRCode.
+                    if (i + 1 < SrcLength)
                     {
                         if (pSrc[i + 1] == '|')
                         {
@@ -1620,7 +1619,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
                             Length = 0;
                             while (true)
                             {
-                                if (i + 1 + ESCidx > SrcLength)
+                                if (i + 1 + ESCidx >= SrcLength)
                                 {
                                     break;
                                 }
@@ -1632,7 +1631,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
                                 ESCidx++;
                             }
                             // If not less than 2 digits, process as bit image
-                            if ((ESCidx >= 2) && (pSrc[i + 1 + ESCidx] == 'E'))
+                            if ((i + 1 + ESCidx < SrcLength) && (ESCidx >= 2) && (pSrc[i + 1 + ESCidx] == 'E'))
                             {
                                 ESCidx++;
                                 fESC = true;
