@@ -249,7 +249,7 @@ namespace FPDOTNETSetupTool
 
             // The loop stops at the first block whose first row has a null Item1, which is the
             // terminator row that XmlLoad appends.
-            for (x=0, y = 0; Data.Work_List[x][y].Item1!=null; x++)
+            for (x=0, y = 0; Data.Work_List[x][y].Item1!=null; x++, y = 0)
             {
                 if (Data.Work_List[x][y].Item2 == "ServiceObject" && Data.Work_List[x][y].Item4 == "FPPosPrinter")
                 {
