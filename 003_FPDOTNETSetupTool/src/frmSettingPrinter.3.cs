@@ -347,6 +347,19 @@ namespace FPDOTNETSetupTool
                 {
                     pos_check |= item_check(0, 53, "Value", "D");
                 }
+                // Entry 39 follows the language selection before the column choice reads it.
+                if (cmbLanguageSelection.Enabled == true)
+                {
+                    if (cmbLanguageSelection.Text == "English (Latin)" || cmbLanguageSelection.Text == "Japanese")
+                    {
+                        pos_check |= item_check(0, 39, "Value", "1");
+                    }
+                    else if (cmbLanguageSelection.Text == "Korean" || cmbLanguageSelection.Text == "Thai" || cmbLanguageSelection.Text == "Traditional Chinese" || cmbLanguageSelection.Text == "Simplifired Chinese")
+                    {
+                        pos_check |= item_check(0, 39, "Value", "0");
+                    }
+                }
+
                 //全般：印字桁数
                 if (cmb180DPImode.Text == "Disable")
                 {
@@ -366,7 +379,7 @@ namespace FPDOTNETSetupTool
                         }
                         else if (cmbPrintColumns.Text == Program.ui.CmbItem[23])
                         {
-                            // Entry 39 is read here before the language block below may update it
+                            // Entry 39 has already been set above from the language selection
                             // in this same click.
                             if (XmlAccess.Edit_List[0][39].Rest.Item1 == "1")
                             {
@@ -1180,6 +1193,7 @@ namespace FPDOTNETSetupTool
                             // end and existing printer details are kept.
                             XmlAccess.Reg_List.Insert(pos_end, new List<(string, string, string, string, string, string, string, string, string, string)>(XmlAccess.Edit_List[0]));
                             Data.posprinter_regno = pos_end;
+                            pos_end++;
                         }
                         else if (pos_check != 0)
                         {
@@ -1201,6 +1215,7 @@ namespace FPDOTNETSetupTool
 
                                 XmlAccess.Reg_List.Insert(pos_end, new List<(string, string, string, string, string, string, string, string, string, string)>(XmlAccess.Edit_List[0]));
                                 Data.posprinter_regno = pos_end;
+                                pos_end++;
                             }
                             else
                             {
