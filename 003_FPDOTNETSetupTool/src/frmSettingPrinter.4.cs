@@ -495,6 +495,7 @@ namespace FPDOTNETSetupTool
 
                 default:
                     strErrorString = "";
+                    errno = (int)errorcode.ErrorCode;
                     break;
             }
             return strErrorString;
@@ -810,7 +811,7 @@ namespace FPDOTNETSetupTool
             }
             if (XmlAccess.Edit_List[0][11].Rest.Item1 == "0") { cmbSmoothing.SelectedIndex = 0; }
             else if (XmlAccess.Edit_List[0][11].Rest.Item1 == "1") { cmbSmoothing.SelectedIndex = 1; }
-            else if (XmlAccess.Edit_List[0][11].Rest.Item1 == "2") { cmbSmoothing.SelectedIndex = 2; }
+            else if (XmlAccess.Edit_List[0][11].Rest.Item1 == "2" && cmbSmoothing.Items.Count > 2) { cmbSmoothing.SelectedIndex = 2; }
             else { cmbSmoothing.SelectedIndex = 0; }
 
         }
