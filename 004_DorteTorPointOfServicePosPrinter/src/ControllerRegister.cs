@@ -15,6 +15,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public bool IsSoRegistered { get; set; }
         /// <summary>SO情報</summary>
         private static Dictionary<string, SharedObject.SoInformation> soInformation;
+        /// <summary>登録完了デバイスパス</summary>
+        private static HashSet<string> registeredPaths = new HashSet<string>();
         /// <summary>ロガー</summary>
         private NLogManager LogManager;
         /// <summary>接続クライアント</summary>
@@ -118,9 +120,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// </summary>
         public void RegisterSO(string DevicePath)
         {
-            // IsSoRegistered is set only in CallBack, so a request already sent but not yet
+            // registeredPaths is updated only in CallBack, so a request already sent but not yet
             // acknowledged does not stop a second send.
-            if(this.IsSoRegistered)
+            if(registeredPaths.Contains(DevicePath))
                 this.LogManager.logger.Info("SO登録済み");
             else
             {
@@ -182,6 +184,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             this.LogManager.logger.Info(data.IsOpened ? "SO登録完了" : "SO登録削除完了");
             this.IsSoRegistered = data.IsOpened;
+            if (data.IsOpened) registeredPaths.Add(data.soInformation.DeviceIF.DevicePath);
+            else registeredPaths.Remove(data.soInformation.DeviceIF.DevicePath);
             // A registration reply with IsOpened false throws before the cache is updated, so the
             // old entry stays in place.
             if(!data.IsOpened && data.IsRegister) throw new Exception("SO registration failed due to PrinterController side error");
