@@ -385,8 +385,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                 }
 
-                // The text column is always 32 characters long. Slots at index nest and above keep
-                // their default '\0', so they are appended as NUL characters rather than spaces.
+                // The text column holds only the nest characters of this row. Slots at index nest
+                // and above are not appended.
                 char[] chars = new char[32];
                 for (int k = 0; k < nest; k++)
                 {
@@ -406,7 +406,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 }
 
                 // 16バイト文字列を追加
-                sb.Append("   " + new string(chars));
+                sb.Append("   " + new string(chars, 0, nest));
                 // 改行コードを追加
                 sb.Append("\n");
 
