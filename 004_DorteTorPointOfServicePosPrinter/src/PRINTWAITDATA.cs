@@ -9,7 +9,6 @@ namespace DorteTor.PointOfService.PosPrinterSO {
 
             _SendData.pData = new byte[sendData.pData.Length];
             System.Array.Copy(sendData.pData, _SendData.pData, sendData.pData.Length);
-            _SendData.pData = sendData.pData;
             _SendData.pNotify = sendData.pNotify;
             _SendData.fMode = sendData.fMode;
             _SendData.OutputID = sendData.OutputID;
