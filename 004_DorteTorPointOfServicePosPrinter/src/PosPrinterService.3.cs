@@ -694,8 +694,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 if (m_AsyncMode)
                                 {
                                     // In async mode a zero result records the output ID and marks
-                                    // the control Busy until the output completes. On a nonzero
-                                    // result m_ResultCode is not updated from result here.
+                                    // the control Busy until the output completes. The result is
+                                    // then mapped into m_ResultCode.
                                     result = m_pRj.EndPageModePrint(2, true, true, 1, ref retOutputId);
 
                                     if (result == 0)
@@ -703,6 +703,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                         this.m_OutputID = retOutputId;
                                         m_State = ControlState.Busy;
                                     }
+                                    m_rjCol.MakeErrorResultCode(result, ref m_ResultCode, ref m_ResultCodeExtended);
                                 }
                                 else
                                 {
