@@ -155,9 +155,14 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
 		    try
 		    {
-			    // Both unmanaged buffers are sized to the file length. FileInfo.Length throws if
-			    // the file is missing, before DIB_LoadFile can return 1.
+			    // Both unmanaged buffers are sized to the file length. A missing file is reported
+			    // as NoExist before the length is read.
 			    System.IO.FileInfo info = new System.IO.FileInfo(fileName);
+			    if(!info.Exists)
+			    {
+				    LogManager.EXIT(cMethodName);
+				    throw new PosControlException("File does not exist", SetResultCode(ErrorCode.NoExist, cMethodName));
+			    }
 
 			    int nSize = (int)info.Length;
 			    pBitmap = Marshal.AllocHGlobal(nSize);
@@ -595,8 +600,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         break;
 
                     default:
-                        // No halving for low quality here, unlike PrintBitmap.
+                        // Halved for low quality, as in PrintBitmap.
                         nTop = ConvertMapModeUnitToDot(alignment);
+                        if (!m_RecLetterQuality)      // 高画質時
+                        {
+                            nTop /= 2;
+                        }
                         break;
                 }
 
@@ -843,8 +852,14 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             if (resTmp.ApiResponse == false)
                             {
                                 // A failed API response resends the same request and keeps
-                                // reading.
+                                // reading, until no complete reply has come for the reset timeout.
                                 AsyncOutputMonitor.Instance(DevicePath).MakeRequest(DevicePath, data2, RequestObject.Request.Priority.Normal, SendTimeout);
+                                if ((System.Environment.TickCount - m_time1) > m_nResetTimeout)
+                                {
+                                    m_comm.Disconnect(true);
+                                    return 111;
+                                }
+                                Thread.Sleep(10);
                                 continue;
                             }
 
@@ -928,6 +943,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                         }
                                         if ((System.Environment.TickCount - nTime) > m_nResetTimeout)
                                         {
+                                            m_comm.StopSendBlankThread();
+                                            m_comm.Disconnect(true);
                                             return 113;
                                         }
                                         Thread.Sleep(10);

@@ -47,6 +47,8 @@ namespace Tests.PrinterSOExtras
             Assert.True(p.Printed("<1B>a<01>[image 64x16]\n########        \n########        \n"));
             p.So.PrintMemoryBitmap(PrinterStation.Receipt, HalfBlack(), 128, -3);   // twice as wide, right
             Assert.True(p.Printed("<1B>a<02>[image 128x32]\n################                \n"));
+            var missing = Assert.Throws<PosControlException>(() => p.So.PrintBitmap(PrinterStation.Receipt, "missing.bmp", -11, -2));
+            Assert.Equal(ErrorCode.NoExist, missing.ErrorCode);
         }
 
         [Fact]
