@@ -206,7 +206,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             else
                 pIni.Port = ConfigHolder.Instance(DevicePath).Port;
 
-            pIni.fParallel = (ConfigHolder.Instance(DevicePath).PrinterIF == "PrinterIF") ? true : false;
+            pIni.fParallel = (ConfigHolder.Instance(DevicePath).PrinterIF == "PARALLEL") ? true : false;
 
             //プロトコルの設定
             pIni.Protocol = ConfigHolder.Instance(DevicePath).Protocol;
