@@ -1891,11 +1891,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
 							// For the fixed-length codes, the leading "01" application identifier
 							// is dropped before the data is copied.
 							pData = pData.Skip(2).ToArray();
+							DataLen -= 2;
 						}
 						else if (localSymbology == 14)
 						{
 							TempBuff[i++] = (byte)22;
 							pData = pData.Skip(2).ToArray();
+							DataLen -= 2;
 						}
 						else if (localSymbology == 13)
 						{
