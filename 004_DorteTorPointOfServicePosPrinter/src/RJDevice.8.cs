@@ -268,9 +268,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
             Int64 charHightMax = 30L;                         // バーコード高さ
                                             // キュー解析
             Int64 width = m_pPosPrinter.m_RecLineWidth;       // 印字領域内幅で初期化
-            // The loop stops before index 0, so the first token in the list is never examined; a
-            // null entry also ends the scan early.
-            for (index = pQueue.TokenList.Count - 1; index != 0; index--)
+            // The loop runs down to index 0, so every token in the list is examined; a null entry
+            // ends the scan early.
+            for (index = pQueue.TokenList.Count - 1; index >= 0; index--)
             {
                 pTokenBuff = pQueue.TokenList[index];
                 if (pTokenBuff == null)
@@ -370,7 +370,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             // キュー解析
             int Left = 0;
-            for (cq = pQueue.TokenList.Count - 1; cq != 0; cq--)
+            for (cq = pQueue.TokenList.Count - 1; cq >= 0; cq--)
             {
                 pTokenBuff = pQueue.TokenList[cq];
                 if (pTokenBuff == null)
@@ -1191,9 +1191,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
             while (idx < pSrcLen)
             {
                 f = false;
-                // This tests the last byte of the whole buffer, not the byte at idx, so the ESC |
-                // ... E pass-through below runs only when the data ends in ESC.
-                if (pSrc[pSrcLen - 1] == 0x1B)                                //ESCコードは
+                // This tests the byte at idx, so the ESC | ... E pass-through below runs at each
+                // ESC code in the data.
+                if (pSrc[idx] == 0x1B)                                //ESCコードは
                 {
                     if (idx + 1 < pSrcLen)
                     {
@@ -1262,10 +1262,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 }
                 idx++;
             }
-            // The output is cut at the first zero byte. The buffer is sized to the input, so
-            // unused tail slots are zero, but any zero byte inside the real data also truncates
-            // everything after it.
-            ConvertCRdata = ConvertCRdata.TakeWhile(n => n != 0).ToArray();
+            // The output is cut to the number of bytes written. The buffer is sized to the input,
+            // so unused tail slots are dropped, while zero bytes inside the real data are kept.
+            ConvertCRdata = ConvertCRdata.Take(ConvertCoding).ToArray();
             pDest = ConvertCRdata;
         }
 
@@ -1300,10 +1299,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     f = false;
                     if (pSrc[ConvertCoding] == 0x1b)                           //ESCコードは
                     {
-                        // The test is <= rather than <, so pSrc[ConvertCoding + 1] can be read one
-                        // past the end when ESC is the last byte, which throws
-                        // IndexOutOfRangeException.
-                        if (ConvertCoding + 1 <= pSrcLen)
+                        // The test is <, so pSrc[ConvertCoding + 1] is read only when it lies
+                        // within the data.
+                        if (ConvertCoding + 1 < pSrcLen)
                         {
                             if (pSrc[ConvertCoding + 1] == 0x7C)                      //ESC | x A 1バイト
                             {
@@ -1311,7 +1309,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 i = 0;
                                 while (true)
                                 {
-                                    if (ConvertCoding + 1 + j <= pSrcLen)
+                                    if (ConvertCoding + 1 + j < pSrcLen)
                                     {
                                         if ((pSrc[ConvertCoding + 1 + j] >= '0') && (pSrc[ConvertCoding + 1 + j] <= '9'))    // 10進数
                                         {
@@ -1626,7 +1624,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             int thai_flag = 0;
 
             //印字データキューの末尾から解析する
-            for (cq = pSendToken.TokenList.Count - 1; cq != 0; cq--)
+            for (cq = pSendToken.TokenList.Count - 1; cq >= 0; cq--)
             {
                 pToken = pSendToken.TokenList[cq];
                 if (pToken == null)
