@@ -190,9 +190,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
 		/// <returns></returns>
 		int EntryPageModePrint(int Station, SENDTOKEN pData)
 		{
-			// Same hand-over as EntryTransaction: the page-mode queue takes the caller's list,
-			// which is then cleared through the shared reference.
-			m_pRecPageModeQueue.TokenList = pData.TokenList;
+			// Same hand-over as EntryTransaction: the caller's entries go in front of the
+			// page-mode queue, which is kept newest-first, and the caller's list is then cleared.
+			m_pRecPageModeQueue.TokenList.InsertRange(0, pData.TokenList);
 			pData.TokenList.Clear();
 			pData.TokenListAllDataSize = 0;
 
@@ -712,10 +712,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
 		/// <returns></returns>
 		internal int EntryTransaction(int Station, SENDTOKEN pData)
 		{
-			// The whole list of the caller's token is handed to the transaction queue by
-			// reference, replacing what was there, and is then cleared. Both fields point at the
-			// same list, so the queue's list ends up empty as well.
-			m_pRecTranQueue.TokenList = pData.TokenList;
+			// The entries of the caller's token go in front of the transaction queue, which is
+			// kept newest-first, and the caller's list is then cleared.
+			m_pRecTranQueue.TokenList.InsertRange(0, pData.TokenList);
 
 			pData.TokenList.Clear();
 			pData.TokenListAllDataSize = 0;
