@@ -123,8 +123,10 @@ namespace PrintController.Device
             LogManager.logger.Info(soInformation.DeviceIF.ConnectionIF.ToString() + "インタフェースで接続開始");
 
             // printerインスタンスリストへ登録
-            Boolean result = Instance.OpenedDevices.TryAdd(deviceName, printer);
-            printer.AddSoInfomation(soInformation);
+            Printer registered = Instance.OpenedDevices.GetOrAdd(deviceName, printer);
+            Boolean result = ReferenceEquals(registered, printer);
+            if (!result) { printer.Dispose(); }
+            registered.AddSoInfomation(soInformation);
             // SORegistNotify is set only when this call actually inserted the printer.
             if (result) { SORegistNotify.Set(); LogManager.logger.Info("Printerインスタンス生成成功"); }
         }
