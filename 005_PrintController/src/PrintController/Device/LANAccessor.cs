@@ -377,7 +377,10 @@ namespace PrintController.Device
 
             // The actual write runs on a pool task; this method only queues the telegram and
             // returns.
-            this.WriteQueue.Enqueue(requestTelegram);
+            lock (this.WriteCS)
+            {
+                this.WriteQueue.Enqueue(requestTelegram);
+            }
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
 
@@ -639,8 +642,8 @@ namespace PrintController.Device
                 #endregion リセットコマンド3送信
 
                 #region リセットコマンド３応答待ち
-                // Masked to keep the start time non-negative.
-                int wStartTime = Environment.TickCount & Int32.MaxValue;
+                // Elapsed time is taken by wrapping subtraction, so a negative tick count still works.
+                int wStartTime = Environment.TickCount;
                 MemoryStream receiveTelegrams = new MemoryStream();
                 do
                 {
@@ -664,7 +667,7 @@ namespace PrintController.Device
                         this.SetPowerOn(false);
                         isReadable = false;
                     }
-                    if (isReadable == false)
+                    if ((isReadable == false) || (lreturnValue < 1))
                     {
                         System.Threading.Thread.Sleep(10);
                         continue;
@@ -748,7 +751,14 @@ namespace PrintController.Device
                         // kept.
                         byte[] readTelegram = new byte[256];
                         int read_length = 0;
-                        wrapper.Recv(this.handler, ref readTelegram, ref read_length);
+                        try
+                        {
+                            wrapper.Recv(this.handler, ref readTelegram, ref read_length);
+                        }
+                        catch
+                        {
+                            read_length = 0;
+                        }
                         //不正なデータは無視は受信データ解析するDeviceインスタンスに丸投げ処理する前提のもと
                         if ((readTelegram == null) || (read_length < 1))
                         {
