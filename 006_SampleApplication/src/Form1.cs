@@ -810,7 +810,7 @@ namespace SampleApplication
 				m_PosPrinter.PrintNormal(PrinterStation.Receipt,"Issue date : ".PadLeft(40) + dateTime.ToString("d") + "\n\n");
 				// The Barcode flag in the RotatePrint call rotates the barcode with the text. An
 				// alignment of -3 aligns it to the right, and the digits print below.
-				m_PosPrinter.PrintBarCode(PrinterStation.Receipt, "1234567890123456789",BarCodeSymbology.Itf,100,400,-3,BarCodeTextPosition.Below);
+				m_PosPrinter.PrintBarCode(PrinterStation.Receipt, "01234567890123456789",BarCodeSymbology.Itf,100,400,-3,BarCodeTextPosition.Below);
 
 				//文書の印字終了
 				m_PosPrinter.RotatePrint(PrinterStation.Receipt, PrintRotation.Normal);

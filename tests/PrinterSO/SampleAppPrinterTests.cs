@@ -50,6 +50,7 @@ namespace Tests.PrinterSO
                 Assert.Contains("[barcode ITF: 1234567890123456]", printed);
                 Assert.Contains("<1B>L<1B>T<03>", printed);
                 Assert.Contains("Save 3 dollars on Regular coffee at FIT Caffe.", printed);
+                Assert.Contains("[barcode ITF: 01234567890123456789]", printed);
             }
             finally
             {
