@@ -467,6 +467,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     if (lockTaken)
                         Monitor.Exit(x);
                     int QueueIndex = 0;
+                    bool fire = false;
                     // The locks are always taken in the same order: m_FreezeEventsCS, then
                     // m_COFreezeEventsCS, then m_SOFreezeEventsCS, then the m_EventQueueCS mutex.
                     // Other code that takes more than one of them should follow this order.
@@ -489,7 +490,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                     m_SOFreezeEvents = true;
                                     // DoFireEventToCO releases m_EventQueueCS itself, so this
                                     // branch does not release it.
-                                    DoFireEventToCO(QueueIndex);
+                                    fire = true;
                                 }
                                 else
                                 {
@@ -501,6 +502,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 }
                             }
                         }
+                        // The event is fired outside m_COFreezeEventsCS, which DoFreezeEvents
+                        // takes, so a handler run through SynchronizingObject may set FreezeEvents.
+                        if (fire)
+                            DoFireEventToCO(QueueIndex);
                         lockTaken = false;
                         // The kill lock is taken again before the loop condition reads
                         // m_KillEventThread. It is still held when the loop ends and is released
