@@ -399,7 +399,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
             {
                 i++;
                 var evType = ev.EventType;
-                if (evType == (int)CashDrawerSO.EventType.DirectIOEvent ||   /* CashDrawer077 */
+                if (evType == (int)CashDrawerSO.EventType.DirectIOEvent ||
                     evType == (int)CashDrawerSO.EventType.StatusUpdateEvent)
                 {
                     QueueIndex = i;
@@ -433,7 +433,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
                     LogManager.ENTERIN(methodName);
                     LogManager.logger.Info(String.Format("  EventNumber = {0}", ((DirectIOEvent)ev).EventNumber));
                     LogManager.logger.Info(String.Format("  Data = {0}", ((DirectIOEvent)ev).Data));
-                    LogManager.logger.Info(String.Format("  String = {0}", ((DirectIOEvent)ev).String)); /* POS-909 */
+                    LogManager.logger.Info(String.Format("  String = {0}", ((DirectIOEvent)ev).String));
                     // With no subscriber the event is logged and dropped. It is already out of the
                     // queue, so it is lost and not kept for later.
                     if (DirectIOEvent == null)

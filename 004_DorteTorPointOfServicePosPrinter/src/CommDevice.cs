@@ -241,7 +241,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         private DLLWrapper fjmfconv;
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         AtomicQueue<SENDQUEUEDATA> m_DataSendQueue =new AtomicQueue<SENDQUEUEDATA>();
         AtomicQueue<SENDQUEUEDATA> m_NormalSendQueue = new AtomicQueue<SENDQUEUEDATA>();
         AtomicQueue<SENDQUEUEDATA> m_PriorSendQueue = new AtomicQueue<SENDQUEUEDATA>();
@@ -265,16 +265,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private bool m_KillPowerCheckThread;
         private bool m_KillSendBlankThread = false;
 
-        // **** rReq.1.14.19.2 ****
         // **** このポートが割り当てられたデバイステーブル ****
         string m_DeviceName;
         string m_PrinterName;
 
-        // **** rReq.1.14 ****
         //自クラス構成
         public bool m_fParallel;
         public bool m_fSerial;
-        // **** IssueNo.844 ****
         public bool m_fResrtCmdSend;
 
         //
@@ -320,7 +317,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private bool m_KillRecvThreadSerial;
 
         //
-        // **** rReq.2.10.12 ****
         // **** FPSXX10IIシリーズサスペンド・スタンバイ対応 ****
         // 
         //  サスペンド・スタンバイ復帰用スレッド制御用フラグ
@@ -356,7 +352,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         private bool m_DisposeData;
 
-        // **** rReq.2.20 ******
         // **** 電源断時の未送信データ復旧対応 ****
         // 未送信データリメイン情報
         private bool m_IsRemainData;
@@ -364,22 +359,20 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private long lRemainDataSize;
         private byte[] m_RemainData;
 
-        // **** rReq.1.2 Hashtable→Queueに変更 ****
+        // **** Hashtable→Queueに変更 ****
 
         internal AtomicQueue<byte[]> m_USBRedBufQueue = new AtomicQueue<byte[]>();
-        // **** rReq.1.14 start****
         // **** 電源断検知フラグ・排他変数用意 ****
         private bool _IsDitectPowerOffStatus;
         private object m_DitectPowerOffStatusCS = new object();
 
-        // **** rReq.1.14.9 / ITG202 サスペンド・スタンバイ時のパケット送信後の待機時間調整 ****
+        // **** ITG202 サスペンド・スタンバイ時のパケット送信後の待機時間調整 ****
         internal int m_nSendBlankCnt = 0;
-        // **** rReq.1.14 end****
 
-        // **** rReq.2.4.11.4 CommandID毎の受信時間値調整可能とする ****
+        // **** CommandID毎の受信時間値調整可能とする ****
         private long m_lInsNo;
 
-        // **** rReq.2.3.3.1 言語ID AIBと２色印刷有りをサポートする ****
+        // **** 言語ID AIBと２色印刷有りをサポートする ****
         private int m_MfBmpForm; // 2 黒 / 4 赤 / 8 黒赤 / 16 透過
 
         //
@@ -392,10 +385,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private object m_SendErrorCodeCS = new object();
         private object m_LastOutputIDCS = new object();
         System.Threading.Mutex m_PrintWaitQueueCS = new System.Threading.Mutex();
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private object m_IsPowerOnCS = new object();
         private object m_RestorePrinterCS = new object();
-        // **** rReq.2.3.3.1 言語ID AIBと２色印刷有りをサポートする ****
+        // **** 言語ID AIBと２色印刷有りをサポートする ****
         private object m_MfBmpFormMultiFontCS = new object();
 
         //
@@ -447,7 +440,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
         }
 
-        // **** rReq.1.14 34章：印字中エラー リトライ復旧対応 IssueNo.774  ****
+        // **** 印字中エラー リトライ復旧対応 ****
         //
         // 空AXE自動送信
         //
@@ -471,7 +464,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         private RJCollection m_rjCol;
 
-        // **** rReq.1.14 32設定値取得コマンド対応 ****
+        // **** 設定値取得コマンド対応 ****
         private object m_GetNVRAMSizeCS;
         //
         // NVRAMサイズ
@@ -482,7 +475,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         private INI_INF pIni;
 
-        // **** rReq.1.14 33電源断時の未送信データ復旧対応 IssueNo.783 ****
+        // **** 電源断時の未送信データ復旧対応 ****
         //
         // CommDevice自クラス
         //
@@ -492,7 +485,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         private System.Threading.EventWaitHandle h_EventSendThread;
 
-        // **** rReq.1.14 37FirmwareUpdate中の瞬断無効対応 IssueNo.840 ****
+        // **** FirmwareUpdate中の瞬断無効対応 ****
         //
         // CommDevice自クラス
         //
@@ -505,7 +498,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private int m_lResetTimeout;
      
 
-        // **** rReq.1.14.15 ****
         // **** リセット待ちタイムアウト時間 ****
         // アサインフラグ
         private bool m_fResetFail;
@@ -599,7 +591,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         }
 
-        // **** rReq.2.0.0 ****
         private Microsoft.PointOfService.ErrorCode FirmwareWrite(SENDQUEUEDATA SendData)
         {
             // **** ロガー ****
@@ -621,7 +612,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //
             System.Threading.Overlapped osOverlapped = new System.Threading.Overlapped();
 
-            // **** rReq.1.14.18 経過時間ログ取得 ****
+            // **** 経過時間ログ取得 ****
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
 
              // **** データ長0の際は送信処理自体をやめる ****
@@ -643,7 +634,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //
             // 送信済データが全データになるまで繰り返す
             //
-            // **** rReq.1.14.18 経過時間ログ取得 ****
+            // **** 経過時間ログ取得 ****
             sw.Start();
             lSendLen = 0;
             fSucceeded = false ;
@@ -652,7 +643,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 //
                 //  非同期出力Byボードのポートフラグを確認
                 //
-                // **** rReq.1.14 ****
                 if ((this.m_fParallel) || (this.m_IsUSB))
                 {
                     this.m_SharedPort.Lock();
@@ -660,14 +650,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     this.m_SharedPort.Unlock();
                 }
 
-                // **** rReq.1.14 ****
                 if (!IsPowerOn())
                 {
                     ret_stat = Microsoft.PointOfService.ErrorCode.Offline;
                     throw new Microsoft.PointOfService.PosControlException(logFnc + ":Power Off", ret_stat);
                 }
 
-                // **** rReq.1.14 ＦＷアップデート中に瞬断検知対応 ****
+                // **** ＦＷアップデート中に瞬断検知対応 ****
                 if (this.m_fParallel)
                 {
                     if (GetDitectPowerOffStatus())
@@ -694,7 +683,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // 送信データを準備
                 //
                 // **** 12rev  電源OFF時のコマンドリトライ送信対応 ****
-                // **** rReq.1.14 SIOカード対応 ****
+                // **** SIOカード対応 ****
                 if (this.m_fParallel)
                 {
                     // Each chunk is at most 2048 bytes over USB and 1024 bytes on other links. For
@@ -731,7 +720,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                 }
 
-                // **** rReq.1.14 ****
                 this.m_SharedPort.Lock();
 
                 byte[] Data = SendData.pData.Skip((int)lSendLen).Take((int)lLen).ToArray();
@@ -745,10 +733,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     throw new Microsoft.PointOfService.PosControlException(logFnc + ":MakeRequest Failure", ret);
                 }
 
-                // **** rReq.1.14 ****
                 this.m_SharedPort.Unlock();
 
-                // **** rReq.1.14.18 ****
 
                 LogManager.Dump(NLogManager.Level.INF, Data, 0, Data.Length, "FirmwareWrite");
 
@@ -760,7 +746,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 }
             }
 
-            // **** rReq.1.14.18 経過時間ログ取得 ****
+            // **** 経過時間ログ取得 ****
             sw.Stop();
 
             ret_stat =  (fSucceeded ? Microsoft.PointOfService.ErrorCode.Success
@@ -773,12 +759,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         #region General purpose functions
 
-        // **** rReq.1.14.1 NIB設定値へ変更 ****
+        // **** NIB設定値へ変更 ****
         internal bool StartThreadParallel()
         {
             Int32 ret = 0;
             
-            // **** rReq.1.14.16op スレッディング処理見直し ****
+            // **** スレッディング処理見直し ****
             h_EventSendThread = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.ManualReset);
 
             if ((h_EventSendThread == null))
@@ -794,12 +780,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             return true;
         }
-        // **** rReq.1.14.16 スレッディング処理見直し ****
+        // **** スレッディング処理見直し ****
         internal bool EndThread()
         {
             StopDataOutputThread();
 
-            // **** rReq.1.14.16op スレッディング処理見直し ****
+            // **** スレッディング処理見直し ****
             h_EventSendThread = null;
 
             return true;
@@ -809,7 +795,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             int ret = 0;
 
-            // **** rReq.1.1.0 データ出力スレッドの停止処理 ****
+            // **** データ出力スレッドの停止処理 ****
             if (m_pDataOutputThread == null)
             {
                 return ret;
@@ -847,7 +833,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             m_KillDataOutputThread = false;
 
-            // **** rReq.1.1 ワーカースレッド廃止 ****
+            // **** ワーカースレッド廃止 ****
             m_pDataOutputThread = new System.Threading.Thread(DoDataOutputThread);
             m_pDataOutputThread.Start();
 
@@ -855,19 +841,18 @@ namespace DorteTor.PointOfService.PosPrinterSO
         }
 
 
-        // **** rReq.1.14.16 スレッディング処理見直し ****
+        // **** スレッディング処理見直し ****
         private void DoDataOutputThread()
         {
-            // **** rReq.2.5 ****
             long ptWaitTimeout = m_SendTimeout;
-            // **** m_rReq.1.14.13 初回起動時にdata_clear****
+            // **** 初回起動時にdata_clear****
             USBRedBufQueue_Delete_exPowON();
 
             while (!m_KillDataOutputThread)
             {
                 int lRetCode = 0; //戻り値
                 int fTimeoutReset = 0;
-                // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                // **** プリンタ優先度制御・送信キュー制御対応 ****
                 SENDQUEUEDATA pSendData = GetSendQueue();
                 PRINTWAITDATA pWaitData;
 
@@ -884,7 +869,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         m_PrintWaitQueueCS.ReleaseMutex();
                     }
 
-                    // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                    // **** プリンタ優先度制御・送信キュー制御対応 ****
                     lRetCode = SendData(false, pSendData.pData, pSendData.lLen, int.Parse(pIni.SendTimeouts), pSendData.OutputID, pSendData.fMode);
 
                     //
@@ -892,7 +877,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     //
                     if (lRetCode != 0 && pSendData.notify == 1)
                     {
-                        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                        // **** プリンタ優先度制御・送信キュー制御対応 ****
                         int station = 0;
                         if (pSendData.pTokenData != null)
                             station = (int)pSendData.pTokenData.Station;
@@ -918,7 +903,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                     else
                     {
-                        // **** rReq.2.51 印刷完了待ちキューエントリー時間再設定処理 ****
+                        // **** 印刷完了待ちキューエントリー時間再設定処理 ****
                         m_PrintWaitQueueCS.WaitOne();
                         if (m_PrintWaitQueue.IsEmpty() == false)
                         {
@@ -945,8 +930,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         //
                         //プリンタへの送信完了が成功したら送信元スレッドを起こす
                         //
-                        // **** rReq.2.5 受信処理への依存部分を変更 ****
-                        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                        // **** 受信処理への依存部分を変更 ****
+                        // **** プリンタ優先度制御・送信キュー制御対応 ****
                         if (pSendData.pTokenData != null)
                         {
                             pSendData.pTokenData.funcESCCallBack(2, pSendData.pTokenData);
@@ -958,19 +943,19 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             case 0:
                             case 1:
                                 break;
-                            // **** rReq.2.2 YesOrNoCancel対応 ****
+                            // **** YesOrNoCancel対応 ****
                             case 2:
 
-                                // **** rReq.1.14.16 スレッディング処理見直し ****
+                                // **** スレッディング処理見直し ****
                                 pSendData.pNotify.val = lRetCode;
 
-                                // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                                // **** プリンタ優先度制御・送信キュー制御対応 ****
                                 pSendData.ewh.Set();
 
                                 break;
                         }
 
-                        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 **** 	
+                        // **** プリンタ優先度制御・送信キュー制御対応 **** 	
                         if (pSendData.pTokenData != null)
                         {
                             //** ** フラッシュメモリの書き換え中の不具合対応 ****
@@ -1000,7 +985,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 //**************************************************************
                 //ここから　印刷完了待ちキューのエントリー時間超過チェック処理
                 //**************************************************************
-                // **** rReq.2.51 印刷完了待ちキューエントリー時間再設定処理 ****
+                // **** 印刷完了待ちキューエントリー時間再設定処理 ****
                 m_PrintWaitQueueCS.WaitOne();
                 // The tail entry is the oldest job waiting. While it is unconfirmed, a printer
                 // error or a timeout longer than m_SendTimeout retries or drops the whole wait
@@ -1020,7 +1005,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         if (lRetCode != 0)
                         {
 
-                            // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                            // **** プリンタ優先度制御・送信キュー制御対応 ****
                             int station = 0;
                             if (pWaitData._SendData.pTokenData != null)
                             {
@@ -1031,7 +1016,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 station = (int)Microsoft.PointOfService.PrinterStation.Receipt;       //  nativeモードなのでRECEIPTを設定
                             }
 
-                            //--> **** rReq.1.14.7 IssueNo.795 ****
                             m_PrintWaitQueueCS.ReleaseMutex();
 
                             bool IsAutoRetry = m_rjCol.QueryRetry(station, lRetCode);
@@ -1055,11 +1039,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         else
                         {
                             //タイムアウト検出処理
-                            // **** rReq.2.5 ****
                             if ((System.Environment.TickCount - pWaitData._tSend) > ptWaitTimeout)
                             {    //呼び元CSに戻す
 
-                                // **** rReq.1.14.5 ビジー状態で送信後5秒の無送信がないとFPSXX10II無反応対応 ****
+                                // **** ビジー状態で送信後5秒の無送信がないとFPSXX10II無反応対応 ****
                                 SyncRead(M_GETREGISTERTIMEOUT, pWaitData);
                                 if (m_PrintWaitQueue.Contains(pWaitData) == false)
                                 {
@@ -1073,7 +1056,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 // return it on timeout.
                                 lRetCode = 10;
 
-                                // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                                // **** プリンタ優先度制御・送信キュー制御対応 ****
                                 int station = 0;
                                 if (pWaitData._SendData.pTokenData != null)
                                 {
@@ -1130,7 +1113,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         public SENDTOKEN MakeSendToken(Microsoft.PointOfService.PrinterStation station, RJDevice pObject, pfuncESCCallBack pfuncESCCallBack)
         {
-            // **** rReq.2.5 ****
             //
             // メモリ確保
             //
@@ -1148,7 +1130,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         }
 
-        // **** rReq.1.14 34章：印字中エラー リトライ復旧対応 IssueNo.771  ****
+        // **** 印字中エラー リトライ復旧対応 ****
         //
         //印字完了待ちキューデータ破棄処理
         //
@@ -1201,7 +1183,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             SENDQUEUEDATA pqueueData;
 
-            // **** rReq.1.14.7 ****
             if (pPrintWaitData == null)
             {
                 return;
@@ -1220,8 +1201,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //  印刷していたけど、送信途中でエラーが起きたため、
         //　改めてプリンタに再送信する場合の処理
         //
-        // **** rReq.1.14.2.1 ****
-        // **** rReq.1.14.16 スレッディング処理見直し ****
+        // **** スレッディング処理見直し ****
         private void RetryPrintWaitQueue()
         {
             string logFnc = "CCommDevice::RetryPrintWaitQueue";
@@ -1234,7 +1214,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //
             // 送信キューにつめるためにCSを取る
             //
-            // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+            // **** プリンタ優先度制御・送信キュー制御対応 ****
             m_PrintWaitQueueCS.WaitOne();
             // Waiting jobs move into the priority queue oldest-first by tail insertion, so they
             // are taken next and in their original order. An entry whose data is already cleared
@@ -1247,7 +1227,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     break;
                 }
 
-                // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                // **** プリンタ優先度制御・送信キュー制御対応 ****
                 SENDQUEUEDATA SData = new SENDQUEUEDATA();
                 SData.fMode = pPrintWaitData._SendData.fMode;
                 SData.OutputID = pPrintWaitData._SendData.OutputID;
@@ -1297,12 +1277,12 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
             else
             {
-                // **** rReq.2.4.7対応 JPOSプロパティフラグ設定値対応 ****
+                // **** JPOSプロパティフラグ設定値対応 ****
                 pbData.CopyTo(pSendData.pData, 0);
             }
             pSendData.notify = notify;
 
-            // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+            // **** プリンタ優先度制御・送信キュー制御対応 ****
             pSendData.ewh = ptr;
             pSendData.pNotify = pNotify;
             pSendData.pNotifyCS = CSptr;
@@ -1325,8 +1305,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             return lOutputID;
         }
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
-        // **** rReq.2.55 バッファフラッシュ時のAbortError不具合対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
+        // **** バッファフラッシュ時のAbortError不具合対応 ****
         private void FlashSendQueue()
         {
             SENDQUEUEDATA pSendData;
@@ -1349,7 +1329,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         //
         //印刷依頼キューから１データを返す
         //
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private SENDQUEUEDATA GetSendQueue()
         {
             SENDQUEUEDATA pSendData;
@@ -1393,7 +1373,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // 送信直前処理実行
                 pSendData.pTokenData.funcESCCallBack(1, pSendData.pTokenData);
 
-                // **** rReq.2.4.1.8 IssueNo.667 ****
                 if (pSendData.pTokenData.TokenListAllDataSize > 0)
                 {
                     //
@@ -1410,14 +1389,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     pSendData.pTokenData.TokenList.Reverse();
                     foreach (var loop in pSendData.pTokenData.TokenList)
                     {
-                        // **** rReq.2.0.0 ファームウェア更新トークン ****
+                        // **** ファームウェア更新トークン ****
                         if (loop.Token == 502)
                         {
                             byte[] pFNamewk;
 
                             pFNamewk = loop.pData;
 
-                            // **** rReq.2.0.0 ****
                             try
                             {
                                 readindex2 = DoUpdateFirmware(pFNamewk);
@@ -1466,19 +1444,18 @@ namespace DorteTor.PointOfService.PosPrinterSO
         internal void Connect(string port, string protocol, bool fParallel, bool fSerial, bool fUSB, string iD, string resetTimeout)
         {
             const string logFnc = "CCommDevice::Open";
-            // **** rReq.2.45.1 送信エラー対策にパラメータ公開 ****
+            // **** 送信エラー対策にパラメータ公開 ****
             m_SendTimeout = int.Parse(pIni.SendTimeouts);
 
-            // **** rReq.1.14 設定値取得コマンド対応 ****
+            // **** 設定値取得コマンド対応 ****
             m_lResetTimeout = int.Parse(pIni.ResetTimeout);
 
-            // **** rReq.1.14.1 ****
             m_fParallel = fParallel;
 
             int nRetry;
             if (pIni.fLAN)
             {
-                // **** rReq.2.41.1 パケット送信対応 ****
+                // **** パケット送信対応 ****
                 AsyncOutputMonitor.Instance(DevicePath).MakePortOpenRequest(DevicePath);
                 nRetry = 0;
                 // Over LAN, CTS is polled up to 10 times 10 ms after the port opens; USB gets 3
@@ -1522,7 +1499,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     System.Threading.Thread.Sleep(10);
                 }
 
-                // **** rReq.1.14 SIOカード対応 ****
+                // **** SIOカード対応 ****
                 if (fSerial)
                 {
                     AsyncOutputMonitor.Instance(DevicePath).MakeDSRCheckRequest(DevicePath);
@@ -1563,14 +1540,14 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //
             m_DisposeData = false;
 
-            // **** m_rReq.1.14.13 送信エラー対応 ****
+            // **** 送信エラー対応 ****
             m_SendErrorCode = 0;
 
         }
         #endregion
         #region Direct I/O method
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private long AssignOutputID()
         {
             long lOutputID =0;
@@ -1588,7 +1565,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return lOutputID;
         }
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private int SendData(bool fNoError, byte[] pData, long lLen, int Timeouts, long lOutputID, bool fMode)
         {
             //
@@ -1600,7 +1577,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 return ret;
             }
 
-            // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+            // **** プリンタ優先度制御・送信キュー制御対応 ****
             byte[] dataConf = new byte[11] { 0x1D, 0x28,0x48,0x6,0x00,0x30,0x30,0x20,0x20,0x20,0x20}; 
 
             if (fMode == true)                                          //	process ID設定（印刷完了待つためのID。リクエストIDとは違う。）
@@ -1659,7 +1636,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 }
             }
 
-            // **** rReq.1.14 ****
             if (this.m_fParallel)
             {
                 if (GetDitectPowerOffStatus())
@@ -1681,7 +1657,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
             int nSendTimeout = int.Parse(pIni.SendTimeouts);
             fSucceeded = false;
             
-            // **** rReq.1.14 ****
             if(pIni.fSerial)
             {
                 fSucceeded = AsyncOutputMonitor.Instance(DevicePath).MakeRequest(DevicePath, DataW, RequestObject.Request.Priority.PRIORITY_HIGH, -1);
@@ -1694,7 +1669,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
             if (!fSucceeded)
             {
 
-                // **** rReq.1.14 ****
                 if (pIni.fLAN)
                 {
                     //
@@ -1711,7 +1685,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     goto L_SendData_Exit;
 
                 }
-                // **** rReq.1.14 SIOカード対応 ****
+                // **** SIOカード対応 ****
                 else if (pIni.fSerial)
                 {
                     LogManager.logger.Error(String.Format("書き込み失敗"));
@@ -1720,7 +1694,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 }
             }
 
-            // **** rReq.1.14.18 ****
             LogManager.Dump(NLogManager.Level.INF, DataW, 0, DataW.Length, "SendDataParallel");
 
             int tSend;
@@ -1770,9 +1743,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         }
 
-        // **** rReq.1.14.2.1 ****
-        // **** rReq.2.2.3.2 ペリフェラルR7.6 ファームアップ対応 ****
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** ペリフェラルR7.6 ファームアップ対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private bool ReadAction(byte[] bBuf)
         {
             int e = 1;
@@ -1803,7 +1775,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 //
                 if (bBuf[0] == 0x3B)
                 {
-                    // **** rReq.2.6.1 ****
                     if (this.m_fIsOnlineRecover)
                     {
                         LogManager.logger.Info("電源オン通知取得しましたが直前でリセットコマンドを送信しているので、瞬断とはみなしません。");
@@ -1827,7 +1798,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             }
             //
-            // **** rReq.1.14 34章：印字中エラー リトライ復旧対応 IssueNo.774  ****
+            // **** 印字中エラー リトライ復旧対応 ****
             // プリンタ特設コマンドのステータス値の場合
             //
             if (bBuf[0] == 0x37)  //プリンタ特設コマンドのステータス値の場合
@@ -1919,7 +1890,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             break;
 
                         case 3:
-                        case 4: // **** rReq.1.14.16op スレッディング処理見直し ****
+                        case 4: // **** スレッディング処理見直し ****
                         case 5:
                             if (bBuf.Length <= e)
                             {
@@ -1931,8 +1902,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             break;
 
                         case 6:
-                            // **** rReq.2.40.1 キャンセルコマンド対応 ****
-                            // **** rReq.1.14.10 バッファリング印刷のキャンセル対応 ****
+                            // **** キャンセルコマンド対応 ****
+                            // **** バッファリング印刷のキャンセル対応 ****
                             bool isSpace = cardData.Skip(2).All(x => x == 0x20);
                             if (!isSpace)
                             {
@@ -1985,7 +1956,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             return bRet;
 
                         case 50:
-                            // **** IssueNo.832 ****
                             //  OffLine or Error はこちらのケース。
                             int nCount = 0;
                             foreach (var loop in bBuf)
@@ -2063,7 +2033,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //
             // ジャーナルステータス、ドロワーステータス
             //
-            // **** rReq.1.14 34章：印字中エラー リトライ復旧対応 IssueNo.774  ****
+            // **** 印字中エラー リトライ復旧対応 ****
             if ((bBuf[0] & 0x93) == 0x10)
             {
                 if (bBuf.Length == 4)
@@ -2101,15 +2071,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return bRet;
 
         }
-        // **** rReq.1.14.2.1 ****
-        // **** rReq.1.14 ****
         internal bool RecvData()
         {
             const string logFnc = "CCommDevice::RecvData";
             bool bRet = false;
             bool bCTS = false;
 
-            // **** rReq.1.14.7 シリアル対応 ****
+            // **** シリアル対応 ****
             if (m_fSerial)
             {
                 bCTS = QueryDSRSignal();
@@ -2118,7 +2086,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             {
                 bCTS = QueryCTSSignal();
             }
-            // **** rReq.2.4.6 スリープモード通知対応 ****
+            // **** スリープモード通知対応 ****
             if (IsPowerOnSuspend())
             {
                 bCTS = false;
@@ -2140,7 +2108,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     }
                 }
 
-                // **** rReq.1.14.9 ****
                 if (this.m_fDataRecovery)
                 {
                     // **** 電源断検知時の未送信ファイル破棄処理 ****
@@ -2158,7 +2125,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             {
                 if (m_IsUSB == true)
                 {
-                    // **** rReq.2.4.6 スリープモード通知対応 ****
+                    // **** スリープモード通知対応 ****
                     SetPowerOn(bCTS);
                     // **** wReq.1.14.8 デバイスがビジー状態かどうかを判定する ****
                     PortClose(true);
@@ -2188,7 +2155,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 if ((IsPowerOn() == false) & (bCTS == true))//	電源オフからオンへ変化したら復旧処理を発動する
                 {
                     long lRetCode;
-                        // **** rReq.1.14 ****
                         lRetCode = RestorePrinter(false);     //  リンク段から実行（ユーザーからのリセット実行と排他しない）
  
                         if (lRetCode != 0)
@@ -2197,7 +2163,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                             LogManager.logger.Error(String.Format(" リセットコマンドが送信できなかったため、電源オフ状態は継続します。"));
 
-                            // **** rReq.2.4.6 スリープモード通知対応 ****
+                            // **** スリープモード通知対応 ****
                             if (m_IsSuspendStandbyWait == false)
                             {
                                 PortClose(true);
@@ -2208,7 +2174,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                             }
 
-                            // **** rReq.1.14.15 ****
                             // **** リセット待ちタイムアウト時間 ****
 
                             m_fResetFail = true;
@@ -2217,7 +2182,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         }
 
                       
-                        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                        // **** プリンタ優先度制御・送信キュー制御対応 ****
                         m_rjCol.PowerStatusRecieveAction(bCTS); //powerの状態を確認してPowerStatusRecieveActionを実施
                         SetPowerOn(bCTS);       //電源「入り」
                         m_fResetFail = false;
@@ -2242,7 +2207,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             return bRet;
         }
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private bool SyncRead(int timeout, PRINTWAITDATA targetWaitData)
         {
             const string logFnc = "CCommDevice::SyncRead";
@@ -2277,7 +2242,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return bRet;
         }
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private void InportProcessID(long lOutputID, ref byte[] dataConf)
         {
             byte hh, ll;
@@ -2311,7 +2276,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             Int32 powerONFlag = 0;
             byte[] PdelkeyBuf;
 
-            //** ** rReq.2.6.2_2 USBレッドバックファ取得対応 ****
+            // **** USBレッドバックファ取得対応 ****
             while (m_USBRedBufQueue.Count != 0)
             {
                 // ヘッドの値を取得
@@ -2339,7 +2304,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         }
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private void SetSendErrorCode(int value)
         {
             lock (m_SendErrorCodeCS)
@@ -2371,7 +2336,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
             ptr = null;
         }
 
-        // **** rReq.2.0.0 ****
         private int DoUpdateFirmware(byte[] pFNamewk)
         {
             // **** ロガー ****
@@ -2414,7 +2378,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             OnUpdFirmPROGRESS(0);
             lastProgress = 0;
 
-            // **** rReq.1.14 SIOカード対応、 ****
+            // **** SIOカード対応、 ****
             if ((this.m_fParallel == true) || (this.m_IsUSB == true))
             {
                 lock (this.m_SharedPort)
@@ -2468,7 +2432,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             nileng = (int)wkfileinfo.Length;
 
-            // **** rReq.1.14 開くタイミングを変更 ****
+            // **** 開くタイミングを変更 ****
             FileStream fs;
             try
             {
@@ -2595,7 +2559,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 if (IsPowerOn() == false) break;
 
 
-                // **** rReq.2.50 62.RD1-2/10シリーズ対応 ****
+                // **** RD1-2/10シリーズ対応 ****
                 if (m_PrinterName.Contains("FP1000") || m_PrinterName.Contains("FP2000L") || m_PrinterName.Contains("FP2000") || m_PrinterName.Contains("FP2100") || m_PrinterName.Contains("FP2200") || m_PrinterName.Contains("FP510II"))
                 {
                     //ファイルサイズに応じた時間待っても
@@ -2627,7 +2591,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 System.Threading.Thread.Sleep(10);
             }
 
-            // **** rReq.2.4.6 スリープモード通知対応 ****
+            // **** スリープモード通知対応 ****
             if (m_fSerial)
             {
                 lock (m_fResrtCmdSendCS)
@@ -2641,14 +2605,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
             sw.Restart();
             while (true)
             {
-                // **** rReq.1.14 ****
                 lock (this.m_SharedPort)
                 {
                     RecvData();
                 }
                 if (IsPowerOn() == true)
                 {
-                    // **** rReq.2.4.6 スリープモード通知対応 ****
+                    // **** スリープモード通知対応 ****
                     // 電源オン通知直後の送信を避けるため待ち合わせを行う
                     System.Threading.Thread.Sleep(500);
                     break;
@@ -2660,7 +2623,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     throw new Microsoft.PointOfService.PosControlException((String.Format(logFnc + ":UpdateFW Time-out when waiting for power off")), ret_stat);
                 }
 
-                // **** rReq.1.14 ****
                 if ((this.m_fParallel == true) || (this.m_IsUSB == true))
                 {
                     lock (this.m_SharedPort)
@@ -2703,7 +2665,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             //バージョン確認
             //
             m_rjCol.Set_FWVersionCheck(true);
-            // **** rReq.1.14.16 スレッディング処理見直し ****
+            // **** スレッディング処理見直し ****
             if (!GetFirmwareVersion())
             {
                 ret_stat = Microsoft.PointOfService.ErrorCode.Failure;
@@ -2735,10 +2697,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                 System.Threading.Thread.Sleep(100);
             }
-            // **** rReq.2.2.2.1 DLLとのバージョンチェック対応 ****
+            // **** DLLとのバージョンチェック対応 ****
             ret_fwback = m_pPOSPrinter.DoFwVersionCheck(fname);
             
-            // **** rReq.2.44.1 FW自動更新の失敗処理改修 ****
+            // **** FW自動更新の失敗処理改修 ****
             ret_stat = (ret_fwback == 2)? Microsoft.PointOfService.ErrorCode.Success : Microsoft.PointOfService.ErrorCode.Failure;
 
             if (ret_stat == Microsoft.PointOfService.ErrorCode.Success)
@@ -2758,7 +2720,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return 0;
         }
 
-        // **** rReq.1.14.16 スレッディング処理見直し ****
+        // **** スレッディング処理見直し ****
         private bool GetFirmwareVersion()
         {
             // **** ロガー ****
@@ -2770,7 +2732,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             int timeout;
             bool fSucceeded = false;
             int nLen = 0;
-            // **** rReq.2.6.5ファームウェアサイズ対応 ****
+            // **** ファームウェアサイズ対応 ****
             byte[] sendData = new byte[9];
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
 
@@ -2787,7 +2749,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             }
 
-            // **** rReq.1.14.16 スレッディング処理見直し ****
+            // **** スレッディング処理見直し ****
             lock (this.m_SharedPort)
             {
                 //
@@ -2818,10 +2780,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     throw new Microsoft.PointOfService.PosControlException(logFnc + ":MakeRequest Failure", ret_stat);
                 }
 
-                // **** rReq.1.14 ****
                 this.m_SharedPort.Unlock();
 
-                // **** rReq.1.14.18 ****
                 LogManager.Dump(NLogManager.Level.INF, sendData, 0, sendData.Length, "FirmwareWrite");
                  
 
@@ -2893,7 +2853,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 if((Environment.TickCount-btime)>5000)      //	リセットタイムアウト
                 {
 
-                    // **** rReq.1.14 バグ No.505166、No.508464対応 ****
+                    // **** バグ 対応 ****
                     m_fResetFail = true;
                     lRet = 10;
                     break;
@@ -2915,7 +2875,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     continue;
                 }
 
-                // **** rReq.1.14.16 スレッディング処理見直し ****
+                // **** スレッディング処理見直し ****
                 if(ResponseMessage == null)
                 {
                     continue;
@@ -2928,10 +2888,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                         if (ResponseMessage.ApiResponse == true)
                         {
-                            // **** rReq.1.14 NIB設定値へ変更 ****
+                            // **** NIB設定値へ変更 ****
                             if (pIni.fLAN)
                             {
-                                // **** rReq.1.14 FW Upgrade オンライン回復対応 ****
+                                // **** FW Upgrade オンライン回復対応 ****
                                 AsyncOutputMonitor.Instance(DevicePath).MakeCTSCheckRequest(DevicePath);
                             }
                             // **** ロガー ****
@@ -2946,10 +2906,10 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     case ResponseObject.Response.ResponseApi.PortClose:
                         if (!fEnable)
                         {
-                            // **** rReq.1.14.10 バッファリング印刷のキャンセル対応 ****
+                            // **** バッファリング印刷のキャンセル対応 ****
                             m_rjCol.PowerStatusRecieveAction(false);
                             SetPowerOn(false);
-                            // **** rReq.1.14.8 リセットコマンド送信時にポートのインスタンスを生成するように制御修正 ****
+                            // **** リセットコマンド送信時にポートのインスタンスを生成するように制御修正 ****
                             PortClose(true);
                         }
                         m_fResetFail = true;
@@ -2964,7 +2924,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
                         return -1;
 
-                    // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+                    // **** プリンタ優先度制御・送信キュー制御対応 ****
                     case ResponseObject.Response.ResponseApi.Read:
                         lock (AsyncOutputMonitor.Instance(ResponseMessage.IF.DeviceIF.DevicePath).ResponsesCS)
                         {
@@ -2979,8 +2939,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return lRet;
         }
 
-        // **** rReq.1.14.34 ****
-        // **** rReq.2.2.2.1 待ち時間短縮検証対応 ****
+        // **** 待ち時間短縮検証対応 ****
         private bool PortReOpen()
         {
             AsyncOutputMonitor.Instance(DevicePath).MakePortCloseRequest(DevicePath);
@@ -3000,14 +2959,14 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // Larger values such as 2201 are sent unchanged, so 2201 means the update failed.
             e.EventType = 5;
 
-            // **** rReq.2.4.7対応 JPOSプロパティフラグ設定値対応 ****
+            // **** JPOSプロパティフラグ設定値対応 ****
             if (iProgress > 100)
             {
                 e.Data = iProgress;
             }
             else
             {
-                // **** rReq.2.44.1 FW自動更新の失敗処理改修 ****
+                // **** FW自動更新の失敗処理改修 ****
                 e.Data = 2100 + iProgress;
             }
 
@@ -3017,12 +2976,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
         }
 
         //
-        // **** rReq.2.0.0 ****
         internal void ClearPrinterData()
         {
             int iPos;
 
-            // **** rReq.1.14.7 IssueNo.837 TargetがPrintのデータのみ処理するように修正 ****
+            // **** TargetがPrintのデータのみ処理するように修正 ****
             SENDQUEUEDATA SenData;
             System.Collections.Generic.List<SENDQUEUEDATA> ITG_Priorlist = new System.Collections.Generic.List<SENDQUEUEDATA>();
 
@@ -3035,7 +2993,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 {
                     if (SenData.pTokenData != null)
                     {
-                        // **** rReq.2.5 ****
                         var ptr = SenData.pTokenData;
                         DestroySendToken(ref ptr);
                         SenData.pTokenData = null;
@@ -3065,7 +3022,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 {
                     if (SenData.pTokenData != null)
                     {
-                        // **** rReq.2.5 ****
                         var ptr = SenData.pTokenData;
                         DestroySendToken(ref ptr);
                         SenData.pTokenData = null;
@@ -3161,7 +3117,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
         }
 
-        // **** rReq.2.4.6 スリープモード通知対応 (start) ****
+        // **** スリープモード通知対応 (start) ****
         // **** スリープモード通知処理 ****
         internal void SetPowerOnSuspend(bool value)
         {
@@ -3195,7 +3151,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
             return bRetVal;
         }
-        // **** rReq.2.4.6 スリープモード通知対応 (end) ****
+        // **** スリープモード通知対応 (end) ****
 
         bool IsDataSended()
         {
@@ -3272,7 +3228,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             }
         }
 
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         bool GetDitectPowerOffStatus()
         {
             bool bRetVal;
@@ -3289,11 +3245,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
         #region Read: property access methods
         internal long SetFontTypeFaceList(string fontList)
         {
-            // **** rReq.2.4.11.6 SetFontTypefaceListの戻り値TIMEOUTよりエラーステータスの優先度を上げる ****
+            // **** SetFontTypefaceListの戻り値TIMEOUTよりエラーステータスの優先度を上げる ****
             long ret = fjmfconv.setFontList(m_lInsNo, fontList);
             if (ret != 0)
             {
-                // **** rReq.2.5 プロパティ取得処理変更対応 ****
+                // **** プロパティ取得処理変更対応 ****
                 if ((-1 * ret) == 106 || (-1 * ret) == 111)
                     return (ret * -1);                                   // 戻り値をエラーステータスに書き換える対応
                 else
@@ -3303,7 +3259,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 return ret;
         }
 
-        // **** rReq.2.3.3.1 言語ID AIBと２色印刷有りをサポートする ****
+        // **** 言語ID AIBと２色印刷有りをサポートする ****
         internal bool SetMfBmpFormMultiFont(int iValue)
         {
             // Accepted values combine an alignment hundreds digit (0, 1, 2, 3) with a color of 2,
@@ -3331,7 +3287,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     return false;
             }
 
-            // **** rReq.1.13.7 1.スレッド分離 ****
+            // **** スレッド分離 ****
             lock (m_MfBmpFormMultiFontCS)
             {
                 m_MfBmpForm = iValue;
@@ -3349,7 +3305,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
             int iRetVal;
 
-            // **** rReq.1.13.7 1.スレッド分離 ****
+            // **** スレッド分離 ****
             lock (m_MfBmpFormMultiFontCS)
             {
                 iRetVal = m_MfBmpForm;
@@ -3363,7 +3319,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 AsyncOutputMonitor.Instance(DevicePath).MakePortCloseRequest(DevicePath);
             }
         }
-        // **** rReq.2.4.2章プリンタ優先度制御・送信キュー制御対応 ****
+        // **** プリンタ優先度制御・送信キュー制御対応 ****
         private void CheckResponse()
         {
             // This drains at most one Read response per call; RecvData and SyncRead call it in
@@ -3415,7 +3371,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                             retry++;
                         }
                     }
-                    else if (((bData[3] & 0xF) == 0xF) || ((bData[3] & 0x8) == 0)) // **** rReq.1.14.19.2 ENQ対応 ****
+                    else if (((bData[3] & 0xF) == 0xF) || ((bData[3] & 0x8) == 0)) // **** ENQ対応 ****
                     {
                         m_USBRedBufQueue.AddTail( new byte[4] { bData[0], bData[1], bData[2], bData[3] });
                         bData = bData.Skip(4).ToArray();
@@ -3450,7 +3406,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                                 break;
                             }
                             int tEnd = Environment.TickCount - tStart;
-                            // **** rReq.2.45.1 送信エラー対策にパラメータ公開 ****
+                            // **** 送信エラー対策にパラメータ公開 ****
                             if (tEnd > int.Parse(pIni.SendTimeouts))
                             {
                                 // **** ロガー ****
@@ -3492,7 +3448,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 if (IsClose)
                     AsyncOutputMonitor.Instance(DevicePath).UnregisterSO(DevicePath);
                 else
-                    // **** rReq.2.4.11.5 ポートオープン待ち処理の修正 ****
+                    // **** ポートオープン待ち処理の修正 ****
                     // SharedPortでポート閉じる
                     m_SharedPort.CloseSharedPort(DevicePath);
             }
@@ -3505,8 +3461,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         #endregion
 
         #region Task
-        // **** rReq.1.14 ****
-        // **** rReq.1.14.9 ITG202 サスペンド・スタンバイ時のパケット送信後の待機時間調整 ****
+        // **** ITG202 サスペンド・スタンバイ時のパケット送信後の待機時間調整 ****
         //
         // 空AXE自動送信開始
         //
@@ -3519,7 +3474,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             int pnLen;
             int nLen;
 
-            // **** rReq.2.50 LAN接続時のみ ****
+            // **** LAN接続時のみ ****
             if (pIni.fLAN == false)
             {
                 return false;
@@ -3573,7 +3528,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             int ret;
             int nRetryCount = 0;
-            // **** rReq.2.6.9 送信空コマンド修正対応 ****
+            // **** 送信空コマンド修正対応 ****
             int nTempRetry = 5;
 
             if (m_pSendBlankThread == null)
@@ -3595,12 +3550,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
             return ret;
         }
 
-        // **** rReq.1.14.5 空AXEの受信データを破棄 ****
+        // **** 空AXEの受信データを破棄 ****
         public int RecvReadVariData(out byte[] RcvData)
         {
             int tmp = Environment.TickCount;
 
-            // **** rReq.1.13.7 ****
             // **** ResponseQueueを見て非同期受信を確認する ****
             ResponseObject.Response ResponseMessage = null;
             ResponseMessage = AsyncOutputMonitor.Instance(DevicePath).GetResponse(DevicePath, ResponseObject.Response.ResponseApi.Read, 0);
@@ -3621,7 +3575,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
             else
             {
                 RcvData = null;
-                // **** rReq.1.25.1 ****
                 return 112;
             }
             return 0;
