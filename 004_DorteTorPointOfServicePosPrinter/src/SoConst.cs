@@ -8,7 +8,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 {
     // Constants and small types the device layer names but nothing declared. Values are those of
     // their producers and consumers: the token codes are the M_TK codes (ConvertToken in
-    // RJDevice.3.cs produces them), the alignments those of RJGConst.G_BITMAPALIGN_*, the page-mode
+    // RJDevice.TokenParser.cs produces them), the alignments those of RJGConst.G_BITMAPALIGN_*, the page-mode
     // directions and station those of OposPtrHeader, the event types those of EventType.
 
     /// <summary>

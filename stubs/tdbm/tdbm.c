@@ -7,7 +7,7 @@
  * mode 11 Micro QR (M1..M4, levels 0..2 = L, M, Q; M1 has error detection only and counts as L).
  * The data is encoded in one mode (numeric, alphanumeric or byte, the smallest that holds every
  * character) and the smallest version whose data capacity (the standard's table) holds it is kept.
- * GetCver returns it 0-based, as the tables in RJDevice.2.cs are indexed (0 = version 1 / M1).
+ * GetCver returns it 0-based, as the tables in RJDevice.EscBuilding.cs are indexed (0 = version 1 / M1).
  */
 #include <stdint.h>
 #include <string.h>
