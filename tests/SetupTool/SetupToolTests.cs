@@ -39,7 +39,7 @@ namespace Tests.SetupTool
             Directory.SetCurrentDirectory(dir);
             // UIData reads UIData.xml beside the process's exe, here the test host; the tool's file's groups go to the same fields.
             Program.ui = (UIData)FormatterServices.GetUninitializedObject(typeof(UIData));
-            foreach (XElement group in XDocument.Load(Path.Combine(ExeDir, "../../../003_FPDOTNETSetupTool/UIData.xml")).Root.Elements())
+            foreach (XElement group in XDocument.Load(Path.Combine(ExeDir, "../../../FPDOTNETSetupTool/UIData.xml")).Root.Elements())
             {
                 typeof(UIData).GetField("_" + group.Name.LocalName.ToLower(), BindingFlags.Instance | BindingFlags.NonPublic)
                     .SetValue(Program.ui, group.Elements().Select(e => e.Value).ToArray());
