@@ -16,7 +16,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 		private bool m_RecNearEmpty;
 		private bool m_RecEmpty;
 		private bool m_RecHeadTempError;
-		private bool m_FetalError;
+		private bool m_FatalError;
 		private bool m_BlackMarkError;
 		private bool m_CutterJamError;
 		private bool m_PaperOutWait;
@@ -48,7 +48,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 					throw new PosControlException("Send Timeout", ErrorCode.Timeout);
 				case RJGConst.G_ERROR.OVERHEAT:
 					throw new PosControlException("Head Hot Error", ErrorCode.Extended, 10006);
-				case RJGConst.G_ERROR.FETAL:
+				case RJGConst.G_ERROR.FATAL:
 					throw new PosControlException("Fatal Error", ErrorCode.Extended, 10003);
 				case RJGConst.G_ERROR.OFFLINE:
 					throw new PosControlException("Offline", ErrorCode.NoHardware);
@@ -277,13 +277,13 @@ namespace DorteTor.PointOfService.CashDrawerSO
 						if (noFatalYet)
 						{
 							fatalError = true;
-							this.m_FetalError = true;
+							this.m_FatalError = true;
 						}
 					}
 					else
 					{
-						fatalError = this.m_FetalError;
-						this.m_FetalError = false;
+						fatalError = this.m_FatalError;
+						this.m_FatalError = false;
 					}
 					// A head temperature error is raised only while the cover bit in byte 0 is
 					// clear, and cleared only while the cover is closed too; with the cover open
@@ -358,7 +358,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 					// True is returned only when every error flag is clear after this update and
 					// at least one flag changed here, which makes the result a "just recovered"
 					// signal rather than a plain "no error".
-					bool noError = !this.m_CoverOpen && !this.m_RecEmpty && !this.m_RecHeadTempError && !this.m_BlackMarkError && !this.m_CutterJamError && !this.m_FetalError;
+					bool noError = !this.m_CoverOpen && !this.m_RecEmpty && !this.m_RecHeadTempError && !this.m_BlackMarkError && !this.m_CutterJamError && !this.m_FatalError;
 					if (noError)
 					{
 						bool anyChanged = coverChanged || recEmptyChanged || headTempChanged || blackMarkChanged || cutterJamChanged || fatalError;
@@ -407,8 +407,8 @@ namespace DorteTor.PointOfService.CashDrawerSO
 			{
 				result = true;
 			}
-			bool fetalError = this.m_FetalError;
-			if (fetalError)
+			bool fatalError = this.m_FatalError;
+			if (fatalError)
 			{
 				result = true;
 			}
@@ -441,7 +441,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 					pResultCode = ErrorCode.Extended;
 					pResultCodeExtended = 10006L;
 					return;
-				case RJGConst.G_ERROR.FETAL:
+				case RJGConst.G_ERROR.FATAL:
 					pResultCode = ErrorCode.Extended;
 					pResultCodeExtended = 10003L;
 					return;
@@ -486,7 +486,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
 			this.m_RecNearEmpty = false;
 			this.m_RecEmpty = false;
 			this.m_RecHeadTempError = false;
-			this.m_FetalError = false;
+			this.m_FatalError = false;
 			this.m_BlackMarkError = false;
 			this.m_CutterJamError = false;
 			this.m_PaperOutWait = false;

@@ -766,7 +766,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
         /// byte. Y values are doubled, so StartY 100 is sent as 200, which is 0xC8 0x00. Values
         /// over 65535 lose their high bits.
         /// </summary>
-        private void AddPageModePrintAriaToken(SENDTOKEN pSendData, long StartX, long StartY, long EndX, long EndY, long PageRotate, long Vertical, long Horizontal)
+        private void AddPageModePrintAreaToken(SENDTOKEN pSendData, long StartX, long StartY, long EndX, long EndY, long PageRotate, long Vertical, long Horizontal)
         {
             TOKEN pToken = new TOKEN();
 
@@ -904,7 +904,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
         }
 
         /// <summary>
-        /// Same byte layout as AddPageModePrintAriaToken, but the area comes from a text
+        /// Same byte layout as AddPageModePrintAreaToken, but the area comes from a text
         /// "x0,y0,x1,y1". Only the digits count, anything else is skipped, and fields after the
         /// fourth are ignored. For example, "10,20,300,400" gives area 10,40,300,800.
         /// </summary>
@@ -1203,7 +1203,7 @@ namespace DorteTor.PointOfService.CashDrawerSO
         }
 
 
-        private int ESCPageModePrintAria(TOKEN pToken, ref ESC_ATTR attr)
+        private int ESCPageModePrintArea(TOKEN pToken, ref ESC_ATTR attr)
         {
             switch (pToken.TokenParm)
             {

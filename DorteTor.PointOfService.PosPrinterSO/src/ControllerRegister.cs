@@ -33,7 +33,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// <summary>
         /// デバイスユーザ情報の生成
         /// </summary>
-        public SharedObject.SoInformation GetMySoInformation(string DevithPath)
+        public SharedObject.SoInformation GetMySoInformation(string DevicePath)
         {
            // The cache is static and shared by all devices, and is created lazily on first use
            // without any locking.
@@ -44,21 +44,21 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
            // The key is the DevicePath stored inside the config, not the argument, so the two must
            // agree for UnregisterSO and CallBack to find the entry.
-           if(!soInformation.ContainsKey(ConfigHolder.Instance(DevithPath).DevicePath))
+           if(!soInformation.ContainsKey(ConfigHolder.Instance(DevicePath).DevicePath))
            {
-               soInformation.Add(ConfigHolder.Instance(DevithPath).DevicePath, new SharedObject.SoInformation()
+               soInformation.Add(ConfigHolder.Instance(DevicePath).DevicePath, new SharedObject.SoInformation()
                {
                    SOID = Guid.NewGuid().ToString("N").Substring(0, 10),
                    DeviceIF = new SharedObject.DeviceInterface
                    {
-                       ConnectionIF = ConfigHolder.Instance(DevithPath).GetPrinterIF(),
+                       ConnectionIF = ConfigHolder.Instance(DevicePath).GetPrinterIF(),
                        SoType = SharedObject.SoType.POS,
-                       Port = ConfigHolder.Instance(DevithPath).Port,
-                       DevicePath = ConfigHolder.Instance(DevithPath).DevicePath,                       
-                       Protocol = ConfigHolder.Instance(DevithPath).Protocol,
-                       PrinterName = ConfigHolder.Instance(DevithPath).PrinterName,
-                       VID = ConfigHolder.Instance(DevithPath).VID,
-                       PID = ConfigHolder.Instance(DevithPath).PID
+                       Port = ConfigHolder.Instance(DevicePath).Port,
+                       DevicePath = ConfigHolder.Instance(DevicePath).DevicePath,                       
+                       Protocol = ConfigHolder.Instance(DevicePath).Protocol,
+                       PrinterName = ConfigHolder.Instance(DevicePath).PrinterName,
+                       VID = ConfigHolder.Instance(DevicePath).VID,
+                       PID = ConfigHolder.Instance(DevicePath).PID
                    },
                });
            }
@@ -66,25 +66,25 @@ namespace DorteTor.PointOfService.PosPrinterSO
            {
                // The cached Port may hold a second comma-separated part; only the first part is
                // compared with the current config and replaced.
-               string[] s = soInformation[ConfigHolder.Instance(DevithPath).DevicePath].DeviceIF.Port.Split(',');
-               if (s[0] != ConfigHolder.Instance(DevithPath).Port)
+               string[] s = soInformation[ConfigHolder.Instance(DevicePath).DevicePath].DeviceIF.Port.Split(',');
+               if (s[0] != ConfigHolder.Instance(DevicePath).Port)
                {
-                   s[0] = ConfigHolder.Instance(DevithPath).Port;
+                   s[0] = ConfigHolder.Instance(DevicePath).Port;
                    // Any third or later part is dropped; for example "COM3,9600,x" becomes
                    // "COM4,9600" when the config port changes to COM4.
                    if (s.Length > 1)
                    {
-                       soInformation[ConfigHolder.Instance(DevithPath).DevicePath].DeviceIF.Port = s[0] + "," + s[1] ;
+                       soInformation[ConfigHolder.Instance(DevicePath).DevicePath].DeviceIF.Port = s[0] + "," + s[1] ;
                    }
                    else
                    {
-                       soInformation[ConfigHolder.Instance(DevithPath).DevicePath].DeviceIF.Port = s[0];
+                       soInformation[ConfigHolder.Instance(DevicePath).DevicePath].DeviceIF.Port = s[0];
                    }
                }
                
            }   
            
-           return soInformation[ConfigHolder.Instance(DevithPath).DevicePath];
+           return soInformation[ConfigHolder.Instance(DevicePath).DevicePath];
         }
     
 

@@ -960,7 +960,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 stringLen = m_pRj.GetDataWidth(token); //文字列長取得
                 int calcPos = stringLen / 2;
                 hPrintPoint = 0;
-                posFlags = m_pRj.GetCenterOrRithtToken(token); //センタリングか右よせかチェック
+                posFlags = m_pRj.GetCenterOrRightToken(token); //センタリングか右よせかチェック
                 if (posFlags == 1)
                 {		//	センタリング時の処理
                     // Text that is too wide stays at the current horizontal position. The limit

@@ -14,7 +14,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         private bool m_RecNearEmpty;
         private bool m_RecEmpty;
         private bool m_RecHeadTempError;
-        private bool m_FetalError;
+        private bool m_FatalError;
         private bool m_BlackMarkError;
         private bool m_CutterJamError;
         private bool m_PaperOutWait;
@@ -67,7 +67,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     pResultCode = ErrorCode.Extended;
                     pResultCodeExtended = 10006;
                     break;
-                case RJGConst.G_ERROR.FETAL:
+                case RJGConst.G_ERROR.FATAL:
                     pResultCode = ErrorCode.Extended;
                     pResultCodeExtended = 10003;
                     break;
@@ -110,7 +110,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case RJGConst.G_ERROR.OVERHEAT:
 
                     throw (new PosControlException("Head Hot Error", ErrorCode.Extended, 10006));
-                case RJGConst.G_ERROR.FETAL:
+                case RJGConst.G_ERROR.FATAL:
 
                     throw (new PosControlException("Fatal Error", ErrorCode.Extended, 10003));
                 case RJGConst.G_ERROR.OFFLINE:
@@ -199,7 +199,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             m_RecEmpty = false;
             m_RecHeadTempError = false;
             m_PowerState = PowerState.Unknown;
-            m_FetalError = false;
+            m_FatalError = false;
             m_BlackMarkError = false;
             m_CutterJamError = false;
             m_PaperOutWait = false;
@@ -428,13 +428,13 @@ namespace DorteTor.PointOfService.PosPrinterSO
                         if (!fFatalError)
                         {
                             fFatalError = true;
-                            m_FetalError = true;
+                            m_FatalError = true;
                         }
                     }
                     else
                     {
-                        fFatalError = m_FetalError;
-                        m_FetalError = false;
+                        fFatalError = m_FatalError;
+                        m_FatalError = false;
                     }
 
                     // The head-temperature flag changes only while the cover bit is clear, so a
@@ -609,7 +609,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // other than None. The level itself is cleared only when no error flag is set.
                 // Head heat is checked through its change flag, not through the latched
                 // m_RecHeadTempError.
-                if (m_FetalError)
+                if (m_FatalError)
                 {
                     if (cl.m_ErrorLevel != PrinterErrorLevel.None)
                     {
@@ -668,7 +668,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // The printer is restored only when every error flag is clear, this frame changed
                 // at least one flag, an earlier recovery was marked, and no paper-out wait is
                 // pending. m_ErrRecover is then cleared so the restore is not repeated.
-                if (!m_CoverOpen && !m_RecEmpty && !m_RecHeadTempError && !m_BlackMarkError && !m_CutterJamError && !m_FetalError)
+                if (!m_CoverOpen && !m_RecEmpty && !m_RecHeadTempError && !m_BlackMarkError && !m_CutterJamError && !m_FatalError)
                 {
                     if ((fOpen == true) || (fRecEmpty == true) || (fHeadError == true) || (fBlackMarkErrorCS == true) || (fCutterJamError == true) || (fPaperOutError == true) || (fFatalError == true))
                     {
@@ -781,7 +781,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     ResultCode = 5;
                 }
 
-                if (m_FetalError)
+                if (m_FatalError)
                 {
                     ResultCode = 4;
                 }
@@ -814,7 +814,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                     pResultCode = ErrorCode.Extended;
                     pResultCodeExtended = 10006;
                     break;
-                case RJGConst.G_ERROR.FETAL:
+                case RJGConst.G_ERROR.FATAL:
                     pResultCode = ErrorCode.Extended;
                     pResultCodeExtended = 10003;
                     break;
@@ -919,7 +919,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             if (m_RecHeadTempError) { fRecoverable = true; }
             if (m_CutterJamError) { fRecoverable = true; }
             if (m_PowerState == PowerState.OffOffline) { fRecoverable = true; }
-            if (m_FetalError) { fRecoverable = false; fFatal = true; }
+            if (m_FatalError) { fRecoverable = false; fFatal = true; }
 
             long ErrorLevel = (int)PrinterErrorLevel.None;
 
@@ -960,7 +960,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             {
                 pstrErrorString = "Power Off or Offline";
             }
-            else if (m_FetalError)
+            else if (m_FatalError)
             {
                 pstrErrorString = "Fatal Error";
             }
@@ -977,7 +977,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         {
             PrinterStation ErrorStation;
 
-            if (m_CoverOpen || m_RecEmpty || m_CutterJamError || m_RecHeadTempError || m_FetalError || m_BlackMarkError)
+            if (m_CoverOpen || m_RecEmpty || m_CutterJamError || m_RecHeadTempError || m_FatalError || m_BlackMarkError)
             {
                 ErrorStation = PrinterStation.Receipt;
             }
@@ -1098,7 +1098,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             m_RecNearEmpty = false;
             m_RecEmpty = false;
             m_RecHeadTempError = false;
-            m_FetalError = false;
+            m_FatalError = false;
             m_BlackMarkError = false;
             m_CutterJamError = false;
             m_PaperOutWait = false;

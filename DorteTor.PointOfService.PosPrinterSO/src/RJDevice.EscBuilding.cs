@@ -430,7 +430,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 case PT.ESCBarCode:
                     break;
                 case PT.ESCPageModeOrigin:
-                    ESCPageModePrintAria(pToken, ref attr);
+                    ESCPageModePrintArea(pToken, ref attr);
                     break;
                 case PT.ESCPageRotate180:
                     ESCPageRotate(pToken, ref attr);

@@ -912,7 +912,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         /// <param name="pToken"></param>
         /// <param name="attr"></param>
         /// <returns></returns>
-        private int ESCPageModePrintAria(TOKEN pToken, ref PosPrinterSO.RJDevice.ESC_ATTR attr)
+        private int ESCPageModePrintArea(TOKEN pToken, ref PosPrinterSO.RJDevice.ESC_ATTR attr)
         {
             switch (pToken.TokenParm)
             {

@@ -363,7 +363,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
 		/// </summary>
 		/// <param name="pQueue">検査対象のキュー</param>
 		/// <returns>コード取得結果(0:該当なし1:中央2:右)</returns>
-		internal int GetCenterOrRithtToken(SENDTOKEN pQueue)
+		internal int GetCenterOrRightToken(SENDTOKEN pQueue)
         {
             TOKEN pTokenBuff;
             int cq;

@@ -208,7 +208,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         internal const int G_STATUS_CUTTEROK = 7;
         internal const int G_STATUS_POWER_OFF_OFFLINE = 200;
         internal const int G_STATUS_POWER_ON_ONLINE = 201;
-        internal const int G_STATUS_FETALERROR = 202;
+        internal const int G_STATUS_FATALERROR = 202;
 
         /// <summary>
         /// This must keep the same value as G_ERROR.OVERHEAT, which is also 104.
@@ -694,7 +694,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             NOERROR = 0,
             RECPAPEREND = 1,
             COVEROPEN = 3,
-            FETAL = 4,
+            FATAL = 4,
             OFFLINE = 5,
             BLACKMARK = 6,
             CUTTERJAM = 7,

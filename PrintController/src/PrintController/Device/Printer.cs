@@ -734,7 +734,7 @@ namespace PrintController.Device
             bool m_CoverOpen; //カバーオープン
             bool m_RecEmpty; //紙無し
             bool m_RecHeadTempError; //印字ヘッド温度エラー
-            bool m_FetalError; //致命的なエラー 
+            bool m_FatalError; //致命的なエラー 
             bool m_BlackMarkError; //ブラックマークエラー 
             bool m_CutterJamError; //カッターエラー  FP2000のみ 
             bool m_PaperOutWait; //紙切れなう
@@ -744,7 +744,7 @@ namespace PrintController.Device
                 m_CoverOpen = false;
                 m_RecEmpty = false;
                 m_RecHeadTempError = false;
-                m_FetalError = false;
+                m_FatalError = false;
                 m_BlackMarkError = false;
                 m_CutterJamError = false;
                 m_PaperOutWait = false;
@@ -759,7 +759,7 @@ namespace PrintController.Device
             public bool CheckStatusUpdate(Byte[] pData, SoInformation soInformation) {
                 byte uStatus1, uStatus2, uStatus3;
                 bool bStatusChanged;
-                bool bCoverChanged, bRecEmptyChanged, bRecHeadTempErrorChanged, bCutterJamErrorChanged, bBlackMarkErrorChanged, bOutOfServiceChanged, bFetalErrorChanged;
+                bool bCoverChanged, bRecEmptyChanged, bRecHeadTempErrorChanged, bCutterJamErrorChanged, bBlackMarkErrorChanged, bOutOfServiceChanged, bFatalErrorChanged;
 
                 m_PrinterName = soInformation.DeviceIF.PrinterName;
                 m_SoType = soInformation.DeviceIF.SoType;
@@ -781,7 +781,7 @@ namespace PrintController.Device
                 bCutterJamErrorChanged = false;
                 bBlackMarkErrorChanged = false;
                 bOutOfServiceChanged = false;
-                bFetalErrorChanged = false;
+                bFatalErrorChanged = false;
 
                 //ステータスの取得要求に対する応答かどうか
                 switch (pData[3])
@@ -835,18 +835,18 @@ namespace PrintController.Device
                         //オートカッター位置復帰失敗検出
                         if ((uStatus2 & 0x20) == 0x20)
                         {
-                            if(m_FetalError == false)
+                            if(m_FatalError == false)
                             {
                                 bStatusChanged = true;
-                                m_FetalError = true;
-                                bFetalErrorChanged = true;
+                                m_FatalError = true;
+                                bFatalErrorChanged = true;
                             }
                         }
-                        else if (m_FetalError == true)
+                        else if (m_FatalError == true)
                         {
                             bStatusChanged = true;
-                            m_FetalError = false;
-                            bFetalErrorChanged = true;
+                            m_FatalError = false;
+                            bFatalErrorChanged = true;
                         }
                         //印字ヘッド温度エラー
                         if (((uStatus2 & 0x40) == 0x40) && ((uStatus1 & 0x20) == 0))
@@ -925,8 +925,8 @@ namespace PrintController.Device
                             m_RecHeadTempError == false &&
                             m_BlackMarkError == false &&
                             m_CutterJamError == false &&
-                            m_FetalError == false &&
-                            (bStatusChanged == true || bCoverChanged == true || bRecEmptyChanged == true || bRecHeadTempErrorChanged == true || bBlackMarkErrorChanged == true || bOutOfServiceChanged == true || bFetalErrorChanged == true))
+                            m_FatalError == false &&
+                            (bStatusChanged == true || bCoverChanged == true || bRecEmptyChanged == true || bRecHeadTempErrorChanged == true || bBlackMarkErrorChanged == true || bOutOfServiceChanged == true || bFatalErrorChanged == true))
                         {
                             // The recovering flag is only cleared when no paper-out wait is
                             // pending. Neither flag is set anywhere in this class, so both stay
@@ -969,7 +969,7 @@ namespace PrintController.Device
                 {
                     bStatus = true;
                 }
-                if(m_FetalError == true)
+                if(m_FatalError == true)
                 {
                     bStatus = true;
                 }
