@@ -78,16 +78,15 @@ namespace DorteTor.PointOfService.CashDrawerSO
                 {
                     if (GetSemaphoreExch(pch, (int.Parse(pIni.ResetTimeout) * 3)) == false)
                     {
-                        // DevEn must be released on this path too, or every later caller would find it
-                        // held.
-                        RelSemaphoreDevEn();
                         return (long)ErrorCode.Timeout;
                     }
                     ret = ExchangePrinterCheckAndDo(pIni);
                 }
                 finally
                 {
-                    // Release runs in the reverse order of acquisition, exchange before DevEn.
+                    // Release runs in the reverse order of acquisition, exchange before DevEn, on
+                    // every path, so no later caller finds either held. Each release does nothing
+                    // when this instance does not hold that semaphore.
                     RelSemaphoreExch();
                     RelSemaphoreDevEn();
                 }
