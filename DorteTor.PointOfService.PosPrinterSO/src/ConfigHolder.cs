@@ -321,22 +321,22 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public String DefaultBmpFormMultiFont { get; set; }
 
         // [Property Set, Power Get] ラスターモード（cgl_PT_Raster or cgl_PT_CBI）が無効になっているかどうかを判定します。
-        public String RasterMode { get; set; }   //Add SMH2011-CN-002
+        public String RasterMode { get; set; }
 
         // マルチフォント有効/無効
         public String MultiFontEnabled { get; set; }
 
         // [Power Get] リセットコマンドを送信して再送するまでのタイムアウトを設定します。
-        public String ResetTimeout { get; set; }  //Add SMH2011-CN-002
+        public String ResetTimeout { get; set; }
 
         // FontTypeface を設定します。
-        public String FontTypeface { get; set; }  //Add SMH2011-CN-002
+        public String FontTypeface { get; set; }
 
         // [Property Set, Power Get] This is an extension property: DrawerOnTimer control the pulse width for driving Drawer. 
-        public String DrawerOnTimer { get; set; }  // Add FWN2011-BI-006
+        public String DrawerOnTimer { get; set; }
 
         // [Property Set, Power Get] This is an extension property: DrawerOffTimer define the interval between 2 pulse of EPSON drawer kick out protocol.
-        public String DrawerOffTimer { get; set; }  // Add FWN2011-BI-006
+        public String DrawerOffTimer { get; set; }
 
         public String ProcessID { get; set; }// add for COE1-500
 
