@@ -70,6 +70,8 @@ namespace Tests.SetupTool
         /// <summary>Runs with the printer stand-in started on a free port of 127.0.0.1, which FTFPCP_PORT gives the LAN library.</summary>
         static void WithPrinter(Action run)
         {
+            // A controller left from the test before would still talk to that test's printer port.
+            Tests.PrinterSO.EnabledPrinter.WaitForControllers();
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
