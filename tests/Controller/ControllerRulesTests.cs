@@ -60,6 +60,9 @@ namespace Tests.Controller
             Assert.True(Do(printer, both, printerSO, Request.RequestApi.API_WRITE, 0x41).ApiResponse);
             Assert.Equal(new[] { "Reset True", "Write 41" }, device.Calls);
             Assert.False(Do(printer, both, printerSO, Request.RequestApi.API_DRAWER_OPEN_CHECK).ApiResponse);
+            // the controller's own close (no SO) closes the port and answers nobody
+            Assert.Null(Do(printer, both, null, Request.RequestApi.API_CLOSE));
+            Assert.Equal(new[] { "Reset True", "Write 41", "Close" }, device.Calls);
             Assert.Throws<InvalidOperationException>(() => Do(printer, both, printerSO, (Request.RequestApi)99));
         }
 

@@ -160,8 +160,11 @@ namespace PrintController.Device
 
             Response response = RequestExecuter(request, sos);
             // The response carries the request's sequence number so the caller can match it with
-            // the request.
-            response.SequenceNumber = request.SequenceNumber;
+            // the request. A close by the controller itself has no response.
+            if (response != null)
+            {
+                response.SequenceNumber = request.SequenceNumber;
+            }
             
             return response;
         }
@@ -629,8 +632,7 @@ namespace PrintController.Device
                 case Request.RequestApi.API_CLOSE:
                     LogManager.logger.Trace("PortClose呼び出し");
                     // A close with no SO attached comes from the controller itself; it closes the
-                    // port without a response, so DoRequest would then fail when setting the
-                    // sequence number on a null result.
+                    // port without a response.
                     if (request.IF == null)
                     {
                         LogManager.logger.Info("PrinterControllerによるクローズ");
