@@ -91,6 +91,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             this.DefaultCodePage = "998";
 
             this.DataCompress = "F";
+            this.ComResponse = "S";
             this.ErrorRecoveryMode = "1";
             this.PowerOnNotify = "1";
             this.PrintLevel = "100";
@@ -260,6 +261,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
 
         // [Property Set, Power Get] データ圧縮指定
         public String DataCompress { get; set; }
+
+        // [Power Get] レスポンス指定 (H: ハードウェア)
+        public String ComResponse { get; set; }
 
         // [Property Set, Power Get] エラー時にプリンタ内のバッファを消去するかどうかの設定。
         public String ErrorRecoveryMode { get; set; }

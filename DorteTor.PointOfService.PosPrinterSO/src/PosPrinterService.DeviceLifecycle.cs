@@ -394,7 +394,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             pIni.ComResponse = false;
             // Only the first character is tested, so any value starting with 'H' turns on the
             // hardware response.
-            if (ConfigHolder.Instance(DevicePath).DataCompress[0] == 'H')
+            if (ConfigHolder.Instance(DevicePath).ComResponse.StartsWith("H"))
             {
                 pIni.ComResponse = true;    // ハードウェア
             }

@@ -136,6 +136,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
             ConfigHolder.Instance(DevicePath).CodePage = GetConfigurationProperty("CodePage") == null ? ConfigHolder.Instance(DevicePath).CodePage : GetConfigurationProperty("CodePage");
             ConfigHolder.Instance(DevicePath).DefaultCodePage = GetConfigurationProperty("DefaultCodePage") == null ? ConfigHolder.Instance(DevicePath).DefaultCodePage : GetConfigurationProperty("DefaultCodePage");
             ConfigHolder.Instance(DevicePath).DataCompress = GetConfigurationProperty("DataCompress") == null ? ConfigHolder.Instance(DevicePath).DataCompress : GetConfigurationProperty("DataCompress");
+            ConfigHolder.Instance(DevicePath).ComResponse = GetConfigurationProperty("ComResponse") == null ? ConfigHolder.Instance(DevicePath).ComResponse : GetConfigurationProperty("ComResponse");
             ConfigHolder.Instance(DevicePath).ErrorRecoveryMode = GetConfigurationProperty("ErrorRecoveryMode") == null ? ConfigHolder.Instance(DevicePath).ErrorRecoveryMode : GetConfigurationProperty("ErrorRecoveryMode");
             ConfigHolder.Instance(DevicePath).PowerOnNotify = GetConfigurationProperty("PowerOnNotify") == null ? ConfigHolder.Instance(DevicePath).PowerOnNotify : GetConfigurationProperty("PowerOnNotify");
             ConfigHolder.Instance(DevicePath).PrintLevel = GetConfigurationProperty("PrintLevel") == null ? ConfigHolder.Instance(DevicePath).PrintLevel : GetConfigurationProperty("PrintLevel");

@@ -15,7 +15,8 @@ namespace Tests.PrinterSO
         [Fact]
         public void EscapeSequencesBecomeTokensInPrintOrder()
         {
-            var so = (PosPrinterService)PrinterJobTests.Create("rules-tokens");
+            // An empty DataCompress (no compression) leaves Open alone.
+            var so = (PosPrinterService)PrinterJobTests.Create("rules-tokens", "      <Property Name=\"DataCompress\" Value=\"\" />\n");
             so.Open();
             SENDTOKEN token = so.m_pRj.ConvertStringToSendToken(PrinterStation.Receipt, Encoding.ASCII.GetBytes("AB\u001b|bCCD\u001b|N\u001b|cA\u001b|4CE\u001b|3lF\n"), so.m_pRj.ESCCallBack, so.m_pRj, 0, false);
             // The text tokens are put at the head of the list, so the list is newest first.
