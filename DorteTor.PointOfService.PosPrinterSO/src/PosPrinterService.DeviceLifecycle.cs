@@ -140,6 +140,8 @@ namespace DorteTor.PointOfService.PosPrinterSO
             // may disable through it.
             this.m_pRj = null;
 
+            Microsoft.Win32.SystemEvents.PowerModeChanged -= new Microsoft.Win32.PowerModeChangedEventHandler(OnSuspend); // サスペンド・復帰イベントハンドリング削除
+
             //状態Close
             this.m_State = ControlState.Closed;
 
@@ -168,6 +170,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
       
                 //プロパティー変数の初期化
                 m_CapPowerReporting = PowerReporting.Standard;
+
+                // The static system event holds a reference to this instance while it is
+                // subscribed, so the subscription lasts from Open to Close; a closed service object
+                // can be collected.
+                Microsoft.Win32.SystemEvents.PowerModeChanged += new Microsoft.Win32.PowerModeChangedEventHandler(OnSuspend); // サスペンド・復帰イベントハンドリング
                 this.m_State = ControlState.Idle;
             }
             else

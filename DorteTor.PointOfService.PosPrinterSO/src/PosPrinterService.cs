@@ -219,11 +219,6 @@ namespace DorteTor.PointOfService.PosPrinterSO
         public PosPrinterService()
         {
 
-            // Subscribes to a static system event, so the system holds a reference to this
-            // instance until the finalizer unsubscribes; the service object is not collected while
-            // it stays subscribed.
-            Microsoft.Win32.SystemEvents.PowerModeChanged += new Microsoft.Win32.PowerModeChangedEventHandler(OnSuspend); // サスペンド・復帰イベントハンドリング
-
             // Must run before anything reads ConfigHolder, because the logger, version,
             // description, printer name and interface type below all come from the configuration
             // for DevicePath.
@@ -558,7 +553,7 @@ namespace DorteTor.PointOfService.PosPrinterSO
         ~PosPrinterService()
         {
             // A new delegate built from the same method and instance compares equal, so this
-            // removes the handler added in the constructor.
+            // removes the handler added in Open; Close has already removed it.
             Microsoft.Win32.SystemEvents.PowerModeChanged -= new Microsoft.Win32.PowerModeChangedEventHandler(OnSuspend); // サスペンド・復帰イベントハンドリング削除
 
             // The finalizer may run on a partly built object, for example if the constructor threw
