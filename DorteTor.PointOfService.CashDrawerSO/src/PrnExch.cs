@@ -734,11 +734,11 @@ namespace DorteTor.PointOfService.CashDrawerSO
 
                 if (pIni.BMCheckAtPowerOn.Equals("E"))
                 {
-                    command[ptr++] = 0x30;  //黒マーク検知レベルの自動調整
+                    command[ptr++] = 0x31;  //黒マーク検知レベルの自動調整
                 }
                 else
                 {
-                    command[ptr++] = 0x31;  //黒マーク検知レベルの自動調整
+                    command[ptr++] = 0x30;  //黒マーク検知レベルの自動調整
                 }
 
                 command[ptr++] = 0x32;
@@ -1635,11 +1635,11 @@ namespace DorteTor.PointOfService.CashDrawerSO
             {
                 if (pIni.BMCheckAtPowerOn.Equals("E"))  // 黒マーク検知レベルの自動調整
                 {
-                    Data[Base++] = 0x30;    // 動作設定11
+                    Data[Base++] = 0x31;    // 動作設定11 「0x00:スキップ」「0x01:黒マーク検知レベルの自動調整実行」
                 }
                 else
                 {
-                    Data[Base++] = 0x31;    // 動作設定11 「0x00:スキップ」「0x01:黒マーク検知レベルの自動調整実行」
+                    Data[Base++] = 0x30;    // 動作設定11
                 }
             }
             else

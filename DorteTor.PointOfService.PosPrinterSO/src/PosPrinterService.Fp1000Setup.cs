@@ -90,9 +90,9 @@ namespace DorteTor.PointOfService.PosPrinterSO
             if (m_SemaphoreDeviceName.Contains("FP2200"))
             {
                 if (pIni.BMCheckAtPowerOn.Equals("E"))
-                    Data[len++] = 0x30; // 自動でブラックマーク位置を検出しない
-                else
                     Data[len++] = 0x31;
+                else
+                    Data[len++] = 0x30; // 自動でブラックマーク位置を検出しない
             }
             else
                 Data[len++] = 0x32;

@@ -98,11 +98,11 @@ namespace DorteTor.PointOfService.PosPrinterSO
                 // BM判定機能
                 if (pIni.BMCheckAtPowerOn.Equals("E"))
                 {
-                    abytWriteCommData[iPrint++] = 48;
+                    abytWriteCommData[iPrint++] = 49;
                 }
                 else
                 {
-                    abytWriteCommData[iPrint++] = 49;
+                    abytWriteCommData[iPrint++] = 48;
                 }
 
                 // Per the comment at line 282, 50 ('2') stands for the device-dependent default,

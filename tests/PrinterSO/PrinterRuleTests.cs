@@ -26,6 +26,19 @@ namespace Tests.PrinterSO
             so.Close();
         }
 
+        [Fact]
+        public void PowerOnSettingFollowsBlackMarkCheck()
+        {
+            var so = (PosPrinterService)PrinterJobTests.Create("rules-setting", "      <Property Name=\"PrinterName\" Value=\"FP2200\" />\n");
+            so.Open();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var args = new object[] { typeof(PosPrinterService).GetField("inf", flags).GetValue(so), new byte[512], 0, false };
+            typeof(PosPrinterService).GetMethod("MakePrinterSettingData_FP1000", flags).Invoke(so, args);
+            // BMCheckAtPowerOn "E" (the default) has the FP2200 run its black mark check at power-on.
+            Assert.Equal(0x31, ((byte[])args[1])[35]);
+            so.Close();
+        }
+
         private static void Read(string devicePath, params byte[] telegram)
         {
             AsyncOutputMonitor.Instance(devicePath).Receive(new Response { Api = Response.ResponseApi.API_READ, ApiResponse = true, ReceiveTelegram = new Telegram(telegram) });
